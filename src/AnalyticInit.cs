@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AnalyticInit : MonoBehaviour 
+{
+	void Start () 
+	{
+	}
+}

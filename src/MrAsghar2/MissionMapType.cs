@@ -1,0 +1,13 @@
+/*
+ * Lists the kinds of map a mission can take place on.
+ */
+namespace MrAsghar2
+{
+    public enum MissionMapType
+    {
+        Street,
+        Market,
+        GasStation,
+        Building
+    }
+}

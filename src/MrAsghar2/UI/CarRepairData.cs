@@ -1,0 +1,16 @@
+/*
+ * Pairs a car type with its integer repair cost, serializable for the Inspector.
+ */
+using System;
+using UnityEngine;
+using SerializableAttribute = System.SerializableAttribute;
+
+namespace MrAsghar2.UI
+{
+    [Serializable]
+    public struct CarRepairData
+    {
+        public CarType type;
+        public int cost;
+    }
+}

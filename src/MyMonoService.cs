@@ -1,0 +1,7 @@
+using OpenFramework;
+using UnityEngine;
+
+public class MyMonoService : MonoBehaviour
+{
+    public static GameContext context;
+}

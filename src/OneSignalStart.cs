@@ -1,0 +1,6 @@
+using UnityEngine;
+using ir.myteam.plugin;
+
+public class OneSignalStart : MonoBehaviour
+{
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+namespace OpenUi
+{
+	public class ChangeWindowButton:ODButton
+	{
+
+		[SerializeField]
+		private SampleWindowType windowType;
+
+
+		private UiManager<SampleWindowType, SampleModalType> uiManager;
+
+		protected override void Pressed()
+		{
+			base.Pressed();
+
+			Debug.Log("Showing window: " + windowType);
+			if (uiManager != null)
+			{
+				uiManager.ChangeWindow(windowType);
+			}
+			else
+			{
+				Debug.Log("Uimanager is not set");
+			}
+
+		}
+		
+	}
+}

@@ -1,0 +1,10 @@
+/*
+ * Lists form button kinds; close is the only member.
+ */
+namespace OpenUi
+{
+    public enum FormButtonTypes
+    {
+        close,
+    }
+}

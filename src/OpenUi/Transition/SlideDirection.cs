@@ -1,0 +1,13 @@
+/*
+ * Lists the four directions in which a slide can move.
+ */
+namespace OpenUi.Transition
+{
+    public enum slideDirection
+    {
+        left,
+        right,
+        up,
+        down,
+    }
+}

@@ -1,0 +1,7 @@
+using OpenUi;
+using UnityEngine;
+
+public class SampleWindow : Window<SampleWindowType, SampleModalType>
+{
+
+}

@@ -1,0 +1,12 @@
+/*
+ * Sorts audio into sound effects, music and dialog.
+ */
+namespace Sky.Audio
+{
+    public enum AudioType
+    {
+        SFX,
+        Music,
+        Dialog
+    }
+}

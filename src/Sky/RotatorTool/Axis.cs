@@ -1,0 +1,12 @@
+/*
+ * Names the X, Y and Z axes for the rotator tool.
+ */
+namespace Sky.RotatorTool
+{
+    public enum Axis
+    {
+        X,
+        Y,
+        Z
+    }
+}

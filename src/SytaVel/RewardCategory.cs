@@ -1,0 +1,3 @@
+using UnityEngine;
+namespace SytaVel{[System.Serializable]
+public class RewardCategory{public int categoryIndex;public Sprite icon;public string textFormat;}}
