@@ -338,7 +338,7 @@ namespace Minigame
 
 		public bool IsStopped { get { return isStopped; } }
 
-		public void Stop(bool breakDown)
+		public void Stop(bool breakDown = false)
 		{
 			// Sound stops on every call, even when the car is already stopped.
 			AudioContext2D.Instance.StopSFX();

@@ -86,7 +86,7 @@ namespace Minigame
         float zombieTime;
         float zombieDuration;
 
-        MissionsVersion2.MissionV2 nextLevelInfo;
+        MrAsghar2.MissionsVersion2.MissionV2 nextLevelInfo;
 
 
         float distanceCovered;
@@ -207,7 +207,7 @@ namespace Minigame
             }
             else
             {
-                nextLevelInfo = new MissionsVersion2.MissionV2();
+                nextLevelInfo = new MrAsghar2.MissionsVersion2.MissionV2();
                 nextLevelInfo.faName = "Tehran";
                 nextLevelInfo.distanceToMission = 1000;
                 DistanceCoveredPercent = 0.1f;

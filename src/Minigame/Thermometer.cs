@@ -86,7 +86,7 @@ namespace Minigame
             else if(windowMovingState == -1)
             {
                 SceneController.Instance.CurrentCar.WindowDown(windowMoveSpeed * Time.deltaTime);
-                if(SceneController.Instance.CurrentCar.forwardWindow.GetAbsoluteState() == CarManager.WindowState.Opened)
+                if(SceneController.Instance.CurrentCar.forwardWindow.GetAbsoluteState() == CarManager.WindowState.Open)
                 {
                     windowMovingState = 0;
                 }

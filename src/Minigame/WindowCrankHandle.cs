@@ -38,7 +38,7 @@ namespace Minigame
             lastAngle = angle;
 
             // Check if we might go further than what we are supposed to go
-            if(delta > 0f && SceneController.Instance.CurrentCar.forwardWindow.GetAbsoluteState() == CarManager.WindowState.Opened)
+            if(delta > 0f && SceneController.Instance.CurrentCar.forwardWindow.GetAbsoluteState() == CarManager.WindowState.Open)
             {
                 return;
             }
@@ -114,7 +114,7 @@ namespace Minigame
 
                 var currentState = GetCurrentWindowState();
 
-                if (currentState == CarManager.WindowState.Opened)
+                if (currentState == CarManager.WindowState.Open)
                 {
                     isOpen = true;
                     time = 0;

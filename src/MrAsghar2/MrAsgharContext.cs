@@ -5,20 +5,13 @@
  * listeners.
  */
 using UnityEngine;
-using DG.Tweening;
 using System;
 using OpenFramework;
-using MrAsghar2.Weather;
-using MrAsghar2.Audio;
 using MrAsghar2.UI;
 using MrAsghar2.Character;
 using MrAsghar2.Missions;
 using MrAsghar2.BlackMarket;
-using MrAsghar2.CameraControl;
 using MrAsghar2.WeaponSystem;
-using MrAsghar2.WeaponSystem.Bullet;
-using JallaNo.UnityPluginsSDK.Ads;
-using JallaNo.UnityPluginsSDK.Services;
 
 
 namespace MrAsghar2

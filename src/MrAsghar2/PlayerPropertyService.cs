@@ -36,6 +36,14 @@ namespace MrAsghar2
         public GameContext context { get;set;}
         public bool ready{get;set;}
 
+        public void StartService()
+        {
+        }
+
+        public void StopService()
+        {
+        }
+
         public IEnumerator Init()
         {
             // Offsets are redrawn on every Init, with Range's upper bound exclusive, giving 734 to
@@ -72,7 +80,7 @@ namespace MrAsghar2
                 blProps.Add(varName, value);
         }
 
-        public int GetItValue(string varName, int defaultValue)
+        public int GetItValue(string varName, int defaultValue = 0)
         {
             if (itProps.ContainsKey(varName))
                 return itProps[varName] - itRnd;

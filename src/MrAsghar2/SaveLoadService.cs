@@ -31,6 +31,14 @@ namespace MrAsghar2
         public GameContext context { get; set; }
         public bool ready { get;set;}
 
+        public void StartService()
+        {
+        }
+
+        public void StopService()
+        {
+        }
+
         public IEnumerator Init()
         {
             ready = true;

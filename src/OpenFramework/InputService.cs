@@ -37,6 +37,14 @@ namespace OpenFramework
         public GameContext context{get;set;}
         public bool ready{get;set;}
 
+        public void StartService()
+        {
+        }
+
+        public void StopService()
+        {
+        }
+
         public IEnumerator Init()
         {
             ready = true;

@@ -23,6 +23,14 @@ namespace OpenFramework
             }
         }
 
+        public void StartService()
+        {
+        }
+
+        public void StopService()
+        {
+        }
+
         public IEnumerator Init()
         {
             ready = true;

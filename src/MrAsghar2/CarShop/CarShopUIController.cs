@@ -259,7 +259,7 @@ namespace MrAsghar2.CarShop
             currentPageIndex = pageIndex;
             currentPageCar = null;
 
-            if (asgharContext.gameService.carsDatas.TryGetCar(carEntities[pageIndex].type, out currentPageCar))
+            if (asgharContext.gameService.carsDatas.TryGetCar(carEntities[pageIndex].type, ref currentPageCar))
             {
                 carNameText.text = carEntities[pageIndex].carName;
                 carLevelText.text = levelFa + " " + currentPageCar.level;

@@ -16,11 +16,9 @@ using OpenFramework;
 using OpenUi;
 using Sky.Audio;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using SerializeField = UnityEngine.SerializeField;
-using Space = UnityEngine.SpaceAttribute;
 
 namespace MrAsghar2.FurtuneWheel
 {
@@ -262,7 +260,7 @@ namespace MrAsghar2.FurtuneWheel
             Weapon weapon = null;
             // Every step runs only if the weapon manager finds the weapon; otherwise nothing is
             // granted, shown or redrawn, and the close button stays hidden.
-            if (wManager.TryGetWeapon(weaponItems[weaponID].type, out weapon))
+            if (wManager.TryGetWeapon(weaponItems[weaponID].type, ref weapon))
             {
                 wManager.SetWeaponUnlocked(weaponItems[weaponID].type);
                 // Resets the weapon to full strength before saving, so the saved strength is the

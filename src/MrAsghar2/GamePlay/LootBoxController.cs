@@ -109,7 +109,7 @@ namespace MrAsghar2.GamePlay
         IEnumerator cSplashLoots(int splashCount)
         {
             GameObject selectedItem;
-            selectedItem = foodItems[0].itemObject;
+            selectedItem = foodItems.Count > 0 ? foodItems[0].itemObject : null;
 
             if (justMissionItem)
             {

@@ -110,8 +110,15 @@ namespace MrAsghar2.GamePlay
                     case LootItemType.Weapon:
                         AudioContext2D.Instance.PlaySFX("TakeItem", 4); // take weapon
 
-                        propService.SetBlValue(weaponModel.ToString(), true);
-                        saveLoadService.SaveProperty(weaponModel.ToString(), true);
+                        var wManager = ((MrAsgharContext)MonoService.context).gameService.weaponManager;
+                        WeaponSystem.Weapon weapon = null;
+                        if (wManager.TryGetWeapon(weaponModel, ref weapon))
+                        {
+                            wManager.SetWeaponUnlocked(weaponModel);
+                            weapon.currentStrenght = weapon.strenght;
+                            saveLoadService.SaveWeaponUnlocked(weapon, true);
+                            saveLoadService.SaveWeaponStrength(weapon);
+                        }
                         break;
                     case LootItemType.OtherInt:
                         switch (otherIntModel)
@@ -120,21 +127,24 @@ namespace MrAsghar2.GamePlay
                                 AudioContext2D.Instance.PlaySFX("TakeItem", 5); // take chip
 
                                 levelController.AddToFoundedCounts(FoundableItems.Chip, itemCount);
+                                propService.AddItValue("pChip", itemCount);
+                                saveLoadService.SaveProperty("pChip", propService.GetItValue("pChip", 0));
                                 break;
                             case OtherIntItem.Coin:
                                 AudioContext2D.Instance.PlaySFX("TakeItem", Random.Range(0,1)); // take coin
 
                                 levelController.AddToFoundedCounts(FoundableItems.Coin, itemCount);
+                                propService.AddItValue("coin", itemCount);
+                                saveLoadService.SaveProperty("coin", propService.GetItValue("coin", 0));
                                 break;
                             case OtherIntItem.Fuel:
                                 AudioContext2D.Instance.PlaySFX("TakeItem", 4); // take something
 
                                 levelController.AddToFoundedCounts(FoundableItems.Fuel, itemCount);
+                                propService.AddFatValue("fuel", itemCount);
+                                saveLoadService.SaveProperty("fuel", propService.GetFatValue("fuel", 0f));
                                 break;
                         }
-
-                        propService.AddItValue(otherIntModel.ToString().ToLower(), itemCount);
-                        saveLoadService.SaveProperty(otherIntModel.ToString(), propService.GetItValue(otherIntModel.ToString().ToLower()));
                         break;
                     case LootItemType.OtherBool:
                         AudioContext2D.Instance.PlaySFX("TakeItem", 4); // take something else

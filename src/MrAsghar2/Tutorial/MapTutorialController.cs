@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using OpenFramework;
 using Prime31.ZestKit;
 using MrAsghar2.UI;
-using MrAsghar2.Saver;
 
 namespace MrAsghar2.Tutorial
 {

@@ -1,4 +1,3 @@
-using MrAsghar2.Main;
 using OpenFramework;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using MrAsghar2.Assistance.Service;
 using Sky;
 using Sky.Audio;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Minigame;
-using MrAsghar2.Collectables;
 using Sky.Audio;
 using MrAsghar2.MissionsVersion2;
 using UnityEngine;

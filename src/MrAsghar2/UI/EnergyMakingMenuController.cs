@@ -1,9 +1,7 @@
 using System;
 using Minigame;
-using SollavelAssets;
 using Sky.Audio;
 using OpenFramework;
-using Symplicity.InventorySystem;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System;
 using Minigame;
-using MrAsghar2.Collectables;
 using Sky.Audio;
 using OpenFramework;
 using UnityEngine;

@@ -1,6 +1,4 @@
 using Minigame;
-using Minigame.Characters;
-using SollavelAssets;
 using Sky.Audio;
 using OpenFramework;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using MrAsghar2.UI;
-using SollavelAssets;
 using Sky.Audio;
 using UnityEngine;
 using UnityEngine.UI;

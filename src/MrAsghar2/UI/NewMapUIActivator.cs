@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using SollavelAssets;
 
 namespace MrAsghar2.UI
 {

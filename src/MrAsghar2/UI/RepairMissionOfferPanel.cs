@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Minigame;
-using SollavelAssets;
 using Sky.Audio;
 using OpenFramework;
 using UnityEngine;

@@ -1,0 +1,83 @@
+// Stand-in for the Unity engine's Object.Instantiate: copies a GameObject's hierarchy with its
+// components' fields, pointing references inside the copied hierarchy at the copies. Not Unity itself.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Cloner
+    {
+        internal static GameObject CloneGameObject(GameObject original)
+        {
+            var map = new Dictionary<Object, Object>();
+            GameObject root = CopyTree(original, null, map);
+            foreach (var kv in map)
+                if (kv.Value is Component c && !(c is Transform)) Remap(c, map);
+            root.name = original.name + "(Clone)";
+            if (root.activeInHierarchy) Activate(root);
+            return root;
+        }
+
+        static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
+        {
+            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+            map[src] = go;
+            go.SetActiveQuiet(src.activeSelf);
+            Transform t = go.transform, st = src.transform;
+            map[st] = t;
+            if (parent != null) t.SetParent(parent, false);
+            t.localPosition = st.localPosition;
+            t.localRotation = st.localRotation;
+            t.localScale = st.localScale;
+            if (st is RectTransform sr && t is RectTransform tr)
+            {
+                tr.sizeDelta = sr.sizeDelta; tr.anchorMin = sr.anchorMin; tr.anchorMax = sr.anchorMax; tr.pivot = sr.pivot;
+            }
+            foreach (var c in src.components)
+            {
+                if (c is Transform || c.destroyed) continue;
+                var copy = (Component)c.MemberwiseCloneObject();
+                copy.gameObject = go;
+                copy.awoken = false;
+                if (copy is MonoBehaviour mb) mb.ResetRuntimeState();
+                go.components.Add(copy);
+                map[c] = copy;
+            }
+            foreach (Transform child in st) CopyTree(child.gameObject, t, map);
+            return go;
+        }
+
+        static void Activate(GameObject go)
+        {
+            foreach (var c in go.components.ToArray()) if (c is Behaviour b) b.Activate();
+            foreach (Transform child in go.transform) if (child.gameObject.activeSelf) Activate(child.gameObject);
+        }
+
+        static void Remap(object target, Dictionary<Object, Object> map)
+        {
+            for (Type type = target.GetType(); type != null && type != typeof(Component); type = type.BaseType)
+            {
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    object v = f.GetValue(target);
+                    if (v is Object o && map.TryGetValue(o, out var mapped)) f.SetValue(target, mapped);
+                    else if (v is Array arr && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+                    {
+                        var copy = (Array)arr.Clone();
+                        for (int i = 0; i < copy.Length; i++)
+                            if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var m)) copy.SetValue(m, i);
+                        f.SetValue(target, copy);
+                    }
+                    else if (v is IList list && f.FieldType.IsGenericType && typeof(Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+                    {
+                        var copy = (IList)Activator.CreateInstance(f.FieldType);
+                        foreach (var e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out var m) ? m : e);
+                        f.SetValue(target, copy);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine's UnityEngine.Events: UnityAction delegates and UnityEvents with
+// runtime listeners (the Inspector's persistent listeners are added by the host). Not Unity itself.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    public abstract class UnityEventBase
+    {
+        public override string ToString() { return GetType().Name; }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) { calls.Add(call); }
+        public void RemoveListener(UnityAction call) { calls.Remove(call); }
+        public void RemoveAllListeners() { calls.Clear(); }
+        public int GetListenerCount() { return calls.Count; }
+        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+    }
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
+        public void RemoveAllListeners() { calls.Clear(); }
+        public void Invoke(T0 a0) { foreach (var c in calls.ToArray()) c(a0); }
+    }
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        readonly List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
+        public void AddListener(UnityAction<T0, T1> call) { calls.Add(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { calls.Remove(call); }
+        public void RemoveAllListeners() { calls.Clear(); }
+        public void Invoke(T0 a0, T1 a1) { foreach (var c in calls.ToArray()) c(a0, a1); }
+    }
+    public class UnityEvent<T0, T1, T2> : UnityEventBase
+    {
+        readonly List<UnityAction<T0, T1, T2>> calls = new List<UnityAction<T0, T1, T2>>();
+        public void AddListener(UnityAction<T0, T1, T2> call) { calls.Add(call); }
+        public void RemoveListener(UnityAction<T0, T1, T2> call) { calls.Remove(call); }
+        public void RemoveAllListeners() { calls.Clear(); }
+        public void Invoke(T0 a0, T1 a1, T2 a2) { foreach (var c in calls.ToArray()) c(a0, a1, a2); }
+    }
+}
