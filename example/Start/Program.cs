@@ -27,8 +27,8 @@ public static class Program
         boot.SetActive(false);
         boot.AddComponent<FadeInOutController>();
         boot.AddComponent<AudioContext2D>();
-        boot.AddComponent<AndroidBridge>();
-        boot.AddComponent<InAppPurchases>();
+        // The store's Java side answers the object named AndroidBridge, which keeps itself across scenes.
+        new GameObject("AndroidBridge").AddComponent<InAppPurchases>();
         boot.AddComponent<TapsellAdManager>();
         var context = boot.AddComponent<MrAsgharContext>();
         boot.SetActive(true);

@@ -66,9 +66,9 @@ namespace MrAsghar2
                                                         "Nooshabe", "AppleJuice", "CeleryJuice", "Screw", "Nail", "BarbedWire",
                                                         "Wire", "BrokenGlass", "Blade", "Bead", "Tape", "Metal", "WoodenPlate",
                                                         "freeCoinTicket", "freeProductTicketOne", "freeProductTicketTwo", "freeProductTicketThree",
-                                                        "buyProductTicketOne", "buyProductTicketTwo", "buyProductTicketThree"};
+                                                        "buyProductTicketOne", "buyProductTicketTwo", "buyProductTicketThree", "changeProductsTicket"};
         private string[] playerFloatProp = new string[] { "fuel" };
-        private string[] playerBoolProp = new string[] { };
+        private string[] playerBoolProp = new string[] { "RepairKit" };
         private string[] mapScenesName = new string[] { "sce_mapOne", "sce_mapTwo", "sce_mapThree", "sce_mapFour" };
         private int lastCarSpot = -1;
         #endregion Private Datas
@@ -521,7 +521,7 @@ namespace MrAsghar2
             {
                 asgharContext.playerPropertyService.AddItValue(pName, count);
 
-                if (asgharContext.playerPropertyService.GetItValue(pName, 0) > productsSettings.chipMaxCount)
+                if (asgharContext.playerPropertyService.GetItValue(pName, 0) >= productsSettings.chipMaxCount)
                 {
                     asgharContext.playerPropertyService.SetItValue(pName, productsSettings.chipMaxCount);
                     productProducer.StopProducingProduct(productsSettings.chipProductName);

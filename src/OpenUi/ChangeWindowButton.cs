@@ -9,7 +9,7 @@ namespace OpenUi
 		private SampleWindowType windowType;
 
 
-		private UiManager<SampleWindowType, SampleModalType> uiManager;
+		internal UiManager<SampleWindowType, SampleModalType> uiManager;
 
 		protected override void Pressed()
 		{

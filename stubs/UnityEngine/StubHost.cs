@@ -29,7 +29,7 @@ namespace UnityEngine
         /// <summary>Clears every object, scene, clock and input, as a fresh start of the player.</summary>
         public static void Reset()
         {
-            foreach (var go in GameObject.all.ToArray()) go.destroyed = true;
+            foreach (var go in GameObject.all.ToArray()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             GameObject.all.Clear();
             pendingDestroy.Clear();
             delayedDestroy.Clear();

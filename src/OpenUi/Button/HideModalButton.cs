@@ -8,7 +8,7 @@ namespace OpenUi.Button
 		private SampleModalType modalType;
 
 
-		private UiManager<SampleWindowType, SampleModalType> uiManager;
+		internal UiManager<SampleWindowType, SampleModalType> uiManager;
 
 		protected override void Pressed()
 		{

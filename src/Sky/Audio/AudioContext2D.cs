@@ -17,7 +17,7 @@ namespace Sky.Audio
         {
             public string name;
             public AudioType type;
-            public AudioCondition condition;
+            public AudioCondition condition = AudioCondition.Frequent;
             public bool loop;
             public AudioClip[] clips;
             internal int next;

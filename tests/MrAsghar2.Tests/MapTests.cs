@@ -1,0 +1,135 @@
+// Job 8: the legacy map (a map scene as the game loads it, with its spots, road graph, car and
+// zombie spot) and the mission chain of MissionControllerV2 from the mission data in Resources.
+using System.Reflection;
+using MrAsghar2.MissionsVersion2;
+using Sky.NodeNav;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace MrAsghar2.Tests
+{
+    public class MapTests : GameTest
+    {
+        static GameObject Make(string name, Transform parent, float x, float y, string tag = "Untagged")
+        {
+            var go = new GameObject(name) { tag = tag };
+            go.transform.SetParent(parent);
+            go.transform.position = new Vector3(x, y, 0f);
+            return go;
+        }
+
+        static MapSpot Spot(string name, Transform parent, float x, float y)
+        {
+            var go = Make(name, parent, x, y, "MapSpot");
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<NodeController>();
+            return go.AddComponent<MapSpot>();
+        }
+
+        // sce_mapOne: spots A-B-C on a road and a longer detour A-E-C, a zombie spot on the road A-B,
+        // the car with its health bar, the pin with its fuel text and confirm button.
+        internal static void BuildMapOne()
+        {
+            var root = new GameObject("Map");
+            root.SetActive(false);
+            var cam = Make("Main Camera", root.transform, 0f, 0f, "MainCamera").AddComponent<Camera>();
+            cam.transform.position = new Vector3(0f, 0f, -10f);
+            MapSpot a = Spot("A", root.transform, -6f, 0f), b = Spot("B", root.transform, 0f, 0f);
+            MapSpot c = Spot("C", root.transform, 6f, 0f), e = Spot("E", root.transform, 0f, 4f);
+            a.GetComponent<NodeController>().linkedNodes.AddRange(new[] { b.GetComponent<NodeController>(), e.GetComponent<NodeController>() });
+            c.GetComponent<NodeController>().linkedNodes.AddRange(new[] { b.GetComponent<NodeController>(), e.GetComponent<NodeController>() });
+
+            var zombieSpot = Make("ZombieSpot", root.transform, -3f, 0f, "ZombieSpot");
+            zombieSpot.AddComponent<BoxCollider>().isTrigger = true;
+            var zombies = zombieSpot.AddComponent<MapZombieSpotController>();
+            zombies.zombies = Make("Zombies", zombieSpot.transform, -3f, 0f);
+            root.AddComponent<ZombieSpotsManager>().zombieSpots.Add(zombies);
+
+            var car = Make("Car", root.transform, 0f, 0f, "PlayerCar");
+            car.AddComponent<BoxCollider>();
+            typeof(CarUIController).GetField("foreHealthImage", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(car.AddComponent<CarUIController>(), Make("HealthBar", car.transform, 0f, 0f).AddComponent<Image>());
+            var cars = root.AddComponent<CarsManager>();
+            cars.carParent = car.transform;
+            cars.carController = car.AddComponent<PlayerCarController>();
+
+            var pin = Make("Pin", root.transform, 0f, 0f).AddComponent<SpotPinController>();
+            pin.fuelText = Make("FuelText", pin.transform, 0f, 0f).AddComponent<Text>();
+            pin.confirmButton = Make("Confirm", pin.transform, 0f, 0f).AddComponent<Button>();
+            pin.gameObject.SetActive(false);
+
+            var map = root.AddComponent<MapController>();
+            map.nodeNavManager = root.AddComponent<NodeNavManager>();
+            map.pin = pin;
+            map.car = car.transform;
+            map.beginSpot = a;
+            map.endSpot = c;
+            map.mapSpots.AddRange(new[] { a, b, c, e });
+            root.SetActive(true);
+        }
+
+        [Fact]
+        public void TapPinsSpotConfirmDrivesCarSpendsFuelSavesSpotAndZombiesStayDead()
+        {
+            StubHost.RegisterScene("sce_mapOne", BuildMapOne);
+            MrAsgharContext context = Boot();
+            context.sceneManagerService.LoadSceneSingle("sce_mapOne");
+            StubHost.Frame();
+            MapController map = MapController.instance;
+            Transform car = map.car;
+            Vector3 target = map.endSpot.transform.position;
+            Assert.Equal(map.beginSpot.transform.position, car.position);
+
+            Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = Camera.main.WorldToScreenPoint(target) });
+            StubHost.Frame();
+            Assert.True(map.pin.gameObject.activeSelf);
+            Assert.Equal("4", map.pin.fuelText.text); // two road segments at the Peykan's 2 fuel each
+
+            map.pin.confirmButton.OnPointerClick(null);
+            Assert.Equal(1496f, context.playerPropertyService.GetFatValue("fuel", 0f));
+            Assert.True(StubHost.RunUntil(() => car.position == target, 40f, 0.1f));
+            StubHost.Frame();
+            Assert.True(context.saveLoadService.LoadLastMapSpotIndex(out int spot));
+            Assert.Equal(map.endSpot.myIndex, spot);
+            Assert.Equal(1496f, context.saveLoadService.LoadProperty("fuel", 0f));
+
+            Car peykan = context.gameService.carsDatas.currentSelectedCar;
+            Assert.Equal(90, peykan.currentHealth);
+            int health = 0, level = 0;
+            Assert.True(context.saveLoadService.TryLoadCarStatus(peykan.myType, ref health, ref level));
+            Assert.Equal(90, health);
+
+            // Back on the map from the title screen, as FirstMenuController.StartGame loads it.
+            context.sceneManagerService.LoadSceneSingle("sce_MainMenu");
+            StubHost.Frame();
+            context.sceneManagerService.LoadSceneSingle("sce_Minigame");
+            context.sceneManagerService.LoadSceneAdditive("sce_mapOne");
+            StubHost.Frame();
+            var zombieSpot = Object.FindObjectOfType<MapZombieSpotController>();
+            Assert.False(zombieSpot.ZombiesIsAlive);
+            Assert.False(zombieSpot.zombies.activeSelf);
+            Assert.Equal(target, MapController.instance.car.position);
+            Assert.Empty(StubHost.exceptions);
+        }
+
+        [Fact]
+        public void FindPathTakesTheShortestRoadAndNoneWhenUnlinked()
+        {
+            NodeController Node(float x, float y)
+            {
+                var go = new GameObject("Node");
+                go.transform.position = new Vector3(x, y, 0f);
+                return go.AddComponent<NodeController>();
+            }
+            NodeController a = Node(0f, 0f), far = Node(5f, 1.5f), b1 = Node(0.5f, 1f), b2 = Node(0.5f, 2f), c = Node(0f, 3f), alone = Node(1f, 1f);
+            a.linkedNodes.AddRange(new[] { far, b1 });
+            b1.linkedNodes.Add(b2);
+            c.linkedNodes.AddRange(new[] { far, b2 }); // a link listed on one end counts both ways
+            var nav = new GameObject("Nav").AddComponent<NodeNavManager>();
+
+            Assert.Equal(new[] { a, b1, b2, c }, nav.FindPath(a, c)); // shorter than a-far-c with fewer nodes
+            Assert.Null(nav.FindPath(a, alone));
+        }
+    }
+}
