@@ -3,6 +3,7 @@
 // the first scene has loaded, and prints that scene and the player's values as the services hold
 // them. Saves go under PERSISTENT_DATA_PATH.
 using System;
+using System.Linq;
 using MrAsghar2;
 using Sky.Audio;
 using Sky.Tapsell;
@@ -28,7 +29,10 @@ public static class Program
         boot.AddComponent<FadeInOutController>();
         boot.AddComponent<AudioContext2D>();
         // The store's Java side answers the object named AndroidBridge, which keeps itself across scenes.
-        new GameObject("AndroidBridge").AddComponent<InAppPurchases>();
+        var store = new GameObject("AndroidBridge");
+        store.AddComponent<InAppPurchases>().items = Enumerable.Range(0, 13)
+            .Select(i => new StoreItems { id = "product_" + i, isConsumable = i < 10 }).ToArray();
+        store.AddComponent<InAppPurchaseController>();
         boot.AddComponent<TapsellAdManager>();
         var context = boot.AddComponent<MrAsgharContext>();
         boot.SetActive(true);

@@ -350,6 +350,7 @@ namespace Minigame
 
         public void StartTheCar()
         {
+            minigamesDisabled = false;
             Sky.Audio.AudioContext2D.Instance.PlaySFX("FrequentUI");
             quoteBox.Deactivate();
             MrAsghar2.UI.NewMapUIActivator.instance.SetActiveMapCanvasObjects(false);
@@ -609,6 +610,7 @@ namespace Minigame
 
         void DisableMinigames()
         {
+            minigamesDisabled = true;
             Environment.Instance.cameraInfo.MoveTo(-2.33f);
             MiniGameUI.SetActive(false);
             rpmMeter.Reset();

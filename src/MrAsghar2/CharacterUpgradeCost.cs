@@ -10,7 +10,7 @@ namespace MrAsghar2
 
         public static int Get(int lvl)
         {
-            if (lvl < LevelCap)
+            if (lvl <= LevelCap)
             {
                 return levelCosts[lvl];
             }

@@ -77,6 +77,11 @@ namespace MrAsghar2
             Phone.OnCollected += OnPhoneCollected;
         }
 
+        void OnDestroy()
+        {
+            Phone.OnCollected -= OnPhoneCollected;
+        }
+
         void InvisibleUIElemets()
         {
             for (int i = uiImageElements.Length - 1; i >= 0; i--)

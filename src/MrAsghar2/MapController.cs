@@ -15,7 +15,7 @@ namespace MrAsghar2
     {
         public static MapController instance;
 
-        public static bool canPlayDialog = true;
+        public static bool canPlayDialog { get { return Minigame.SceneController.canPlayDialog; } }
 
         public MapSpot beginSpot;
         public MapSpot endSpot;

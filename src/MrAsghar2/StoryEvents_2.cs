@@ -39,7 +39,7 @@ namespace MrAsghar2
         }
         public void StartStory_PartTwo()
         {
-            levelController.SetTimerPause(false);
+            levelController.SetTimerPause(true);
             FadeInOutController.Instance.FadeIn(() =>
             {
                 storyLevelController.SwitchToStoryCamera();

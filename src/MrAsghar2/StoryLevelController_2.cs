@@ -75,7 +75,7 @@ namespace MrAsghar2
         }
         public void PlaySecondCinematic()
         {
-            levelController.SetTimerPause(false);
+            levelController.SetTimerPause(true);
             FadeInOutController.Instance.FadeIn(() =>
             {
                 storyCamera.SetActive(true);

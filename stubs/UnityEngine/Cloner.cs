@@ -55,19 +55,43 @@ namespace UnityEngine
             foreach (Transform child in go.transform) if (child.gameObject.activeSelf) Activate(child.gameObject);
         }
 
-        static void Remap(object target, Dictionary<Object, Object> map)
+        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        // A [Serializable] class held by value in a component is copied with it, as the engine does.
+        static bool IsSerializedClass(Type t)
         {
-            for (Type type = target.GetType(); type != null && type != typeof(Component); type = type.BaseType)
+            return t != null && t.IsClass && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
+                && !typeof(Delegate).IsAssignableFrom(t) && t.IsSerializable && !t.IsArray && !t.IsGenericType;
+        }
+
+        static object CopySerialized(object value, Dictionary<Object, Object> map, int depth)
+        {
+            object copy = memberwiseClone.Invoke(value, null);
+            if (depth < 4) Remap(copy, map, depth + 1);
+            return copy;
+        }
+
+        static void Remap(object target, Dictionary<Object, Object> map, int depth = 0)
+        {
+            for (Type type = target.GetType(); type != null && type != typeof(Component) && type != typeof(object); type = type.BaseType)
             {
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     object v = f.GetValue(target);
                     if (v is Object o && map.TryGetValue(o, out var mapped)) f.SetValue(target, mapped);
+                    else if (v != null && IsSerializedClass(v.GetType()) && !f.IsInitOnly) f.SetValue(target, CopySerialized(v, map, depth));
                     else if (v is Array arr && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
                     {
                         var copy = (Array)arr.Clone();
                         for (int i = 0; i < copy.Length; i++)
                             if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var m)) copy.SetValue(m, i);
+                        f.SetValue(target, copy);
+                    }
+                    else if (v is Array sarr && IsSerializedClass(f.FieldType.GetElementType()))
+                    {
+                        var copy = (Array)sarr.Clone();
+                        for (int i = 0; i < copy.Length; i++)
+                            if (copy.GetValue(i) != null) copy.SetValue(CopySerialized(copy.GetValue(i), map, depth), i);
                         f.SetValue(target, copy);
                     }
                     else if (v is IList list && f.FieldType.IsGenericType && typeof(Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))

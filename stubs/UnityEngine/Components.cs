@@ -159,6 +159,7 @@ namespace UnityEngine
     public static class Physics
     {
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        internal static void Reset() { touching.Clear(); }
 
         static IEnumerable<Collider> Active()
         {

@@ -177,7 +177,7 @@ namespace UnityEngine
             {
                 if (destroyed || isPrefab) return false;
                 for (Transform t = transform; t != null; t = t.parent)
-                    if (!t.gameObject._activeSelf) return false;
+                    if (!t.gameObject._activeSelf || t.gameObject.isPrefab) return false;
                 return true;
             }
         }

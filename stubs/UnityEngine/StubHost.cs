@@ -42,6 +42,7 @@ namespace UnityEngine
             SceneManager.ClearEvents();
             Time.Reset();
             Input.Reset();
+            Physics.Reset();
             PlayerPrefs.Reload();
             nextHandle = 1;
             dontDestroyScene = new Scene("DontDestroyOnLoad", -1, nextHandle++) { loaded = true };

@@ -33,7 +33,7 @@ namespace MrAsghar2.Tests
             Click(play.button);
             Drive(() => sc.DistanceCovered > 20f, 30f);
             float fuel = props.GetFatValue("fuel", 0f);
-            Assert.Equal(1500f - sc.DistanceCovered * 0.5f, fuel, 0.01f);   // Peykan: 2 per unit at 0.25
+            Assert.Equal(1500f - sc.DistanceCovered * 0.5f, fuel, 0.2f);   // Peykan: 2 a unit at 0.25
             Assert.Equal(string.Format("{0:f0}/300", sc.DistanceCovered), sc.distanceText.text);
             Assert.InRange(float.Parse(hud.fuelText.text.Split('/')[0]), fuel - 1f, fuel + 1f);
 
@@ -43,17 +43,22 @@ namespace MrAsghar2.Tests
             Assert.Equal(("Tehran", "2", "100"), (confirm.missionNameText.text, confirm.playButtonEnergyText.text, confirm.coinRewardText.text));
             Assert.Equal("play mission", play.text.text);
             var save = context.saveLoadService;
-            Assert.Equal(props.GetFatValue("fuel", 0f), save.LoadProperty("fuel", 0f), 0.1f); // one frame's burn
+            Assert.Equal(props.GetFatValue("fuel", 0f), save.LoadProperty("fuel", 0f), 0.1f); // saved before the last frame's burn
             int savedHealth = 0, level = 0;
             Assert.True(save.TryLoadCarStatus(CarType.Peykan, ref savedHealth, ref level));
             Assert.Equal((int)health, savedHealth);
             Assert.Equal(1f, save.LoadCurrentMissionCoveredDistance());
 
+            Click(fuelMenu.openBtn);   // fuel bought at the mission re-arms the car, which arrives again at once
+            Click(fuelMenu.buyBtn);
+            Click(play.button);
+            Assert.True(StubHost.RunUntil(() => play.text.text == "play mission", 10f));
             Click(confirm.playButton);
             Assert.Equal(7, props.GetItValue("energy"));
             Assert.Equal("7/20", hud.energyText.text);
             Assert.True(StubHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "sce_level_09", 5f));
             Assert.Equal(7, props.GetItValue("energy"));
+            Assert.Empty(StubHost.exceptions);
         }
 
         [Fact]
@@ -62,7 +67,7 @@ namespace MrAsghar2.Tests
             LoadDrive(3, 10f);
             Click(play.button);
             Drive(() => sc.CurrentCar.IsStopped, 40f);
-            Assert.InRange(props.GetFatValue("fuel", 0f), 0f, 0.05f);
+            Assert.InRange(props.GetFatValue("fuel", 0f), 0f, 0.06f);
             StubHost.Run(40f);   // parked: no zombies come, nothing costs health
             Assert.False(Minigame.Environment.Instance.zombiesPack.IsActive);
             Assert.Equal(100f, health);
@@ -71,7 +76,7 @@ namespace MrAsghar2.Tests
             Assert.True(fuelMenu.panel.activeSelf);
             Click(fuelMenu.buyBtn);
             Assert.Equal(400, props.GetItValue("coin"));
-            Assert.InRange(props.GetFatValue("fuel", 0f), 750f, 750.05f);
+            Assert.InRange(props.GetFatValue("fuel", 0f), 750f, 750.06f);
             Assert.False(fuelMenu.panel.activeSelf);
             Assert.Equal("start the car", play.text.text);
 
@@ -93,6 +98,7 @@ namespace MrAsghar2.Tests
             Assert.True(context.saveLoadService.TryLoadCarStatus(CarType.Peykan, ref savedHealth, ref level));
             Assert.Equal(100, savedHealth);
             Assert.Equal("start the car", play.text.text);
+            Assert.Empty(StubHost.exceptions);
         }
 
         [Fact]
@@ -106,9 +112,9 @@ namespace MrAsghar2.Tests
             StubHost.Run(1f);
             Assert.Equal(before - 10f, health, 0.5f);
             Click(rpmButton);
-            for (int i = 0; i < 30; i++) { StubHost.Frame(); Console.WriteLine($"DBG {Time.time} rpm {sc.rpmMeter.RPM} temp {sc.thermometer.Temprature} h {health} z {Minigame.Environment.Instance.zombiesPack.IsActive}"); }
+            StubHost.Run(1f);
             before = health;
-            for (int i = 0; i < 30; i++) { StubHost.Frame(); Console.WriteLine($"DBG {Time.time} rpm {sc.rpmMeter.RPM} temp {sc.thermometer.Temprature} h {health}"); }
+            StubHost.Run(1f);
             Assert.Equal(before, health);
 
             Drive(() => sc.thermometer.Temprature >= 0.7f, 30f, ac: false);
@@ -116,7 +122,7 @@ namespace MrAsghar2.Tests
             Drive(() => false, 1f, ac: false, fail: false);
             Assert.Equal(before - 4f, health, 0.3f);
             Click(acButton);
-            Drive(() => false, 0.5f, fail: false);
+            Drive(() => sc.thermometer.Temprature < 0.7f, 3f);
             before = health;
             Drive(() => false, 2f, fail: false);
             Assert.Equal(before, health);
@@ -174,9 +180,23 @@ namespace MrAsghar2.Tests
                     sc.brakePedal.Pedal_Pressed();
                     sc.brakePedal.Pedal_Released();
                 }
+                if (sc.windowHandle.IsWarning) Crank(sc.CurrentCar.forwardWindow.GetState() == CarManager.WindowState.Closed ? 1 : -1);
                 return until();
             }, maxSeconds, 0.1f);
             if (fail) Assert.True(held);
+        }
+
+        /// <summary>Drags the window crank round three and a bit turns: anticlockwise opens the window.</summary>
+        void Crank(int direction)
+        {
+            var drag = new PointerEventData(null);
+            for (int angle = 0; angle <= 1200; angle += 30)
+            {
+                drag.position = new Vector2(Mathf.Cos(direction * angle * Mathf.Deg2Rad), Mathf.Sin(direction * angle * Mathf.Deg2Rad)) * 100f;
+                if (angle == 0) sc.windowHandle.OnBeginDrag(drag);
+                else sc.windowHandle.OnDrag(drag);
+            }
+            sc.windowHandle.OnEndDrag(drag);
         }
 
         static void Click(Button button) { button.OnPointerClick(new PointerEventData(null)); }

@@ -1,7 +1,9 @@
 // Job 8: the legacy map (a map scene as the game loads it, with its spots, road graph, car and
-// zombie spot) and the mission chain of MissionControllerV2 from the mission data in Resources.
+// zombie spot), its guys' chatter held by the dialog flag, and the mission chain of
+// MissionControllerV2 from the mission data in Resources.
 using System.Reflection;
 using MrAsghar2.MissionsVersion2;
+using Sky.Audio;
 using Sky.NodeNav;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,7 +31,7 @@ namespace MrAsghar2.Tests
 
         // sce_mapOne: spots A-B-C on a road and a longer detour A-E-C, a zombie spot on the road A-B,
         // the car with its health bar, the pin with its fuel text and confirm button.
-        internal static void BuildMapOne()
+        static void BuildMapOne()
         {
             var root = new GameObject("Map");
             root.SetActive(false);
@@ -53,6 +55,8 @@ namespace MrAsghar2.Tests
             var cars = root.AddComponent<CarsManager>();
             cars.carParent = car.transform;
             cars.carController = car.AddComponent<PlayerCarController>();
+            cars.carController.normalCarObj = Make("Normal", car.transform, 0f, 0f);
+            cars.carController.crashedCarObj = Make("Crashed", car.transform, 0f, 0f);
 
             var pin = Make("Pin", root.transform, 0f, 0f).AddComponent<SpotPinController>();
             pin.fuelText = Make("FuelText", pin.transform, 0f, 0f).AddComponent<Text>();
@@ -111,6 +115,53 @@ namespace MrAsghar2.Tests
             Assert.False(zombieSpot.zombies.activeSelf);
             Assert.Equal(target, MapController.instance.car.position);
             Assert.Empty(StubHost.exceptions);
+        }
+
+        [Fact]
+        public void MapGuysKeepQuietWhileADialogHoldsTheFlag()
+        {
+            StubHost.RegisterScene("sce_mapOne", BuildMapOne);
+            MrAsgharContext context = Boot();
+            AudioContext2D audio = AudioContext2D.Instance;
+            var radio = new AudioClip { name = "RadioStart", length = 200f };
+            audio.groups.Add(new AudioContext2D.AudioGroup { name = "RadioStart", type = AudioType.Dialog, clips = new[] { radio } });
+            audio.groups.Add(new AudioContext2D.AudioGroup { name = "MapGuys_NoHeshmat", type = AudioType.Dialog, clips = new[] { new AudioClip() } });
+            context.sceneManagerService.LoadSceneSingle("sce_mapOne");
+            StubHost.Frame();
+
+            Minigame.SceneController.canPlayDialog = false; // as RadioMissionsManager.PlayStartSound
+            audio.PlayDialog("RadioStart", 0, true);
+            StubHost.Run(150f, 0.5f);
+            Minigame.SceneController.canPlayDialog = true;
+            Assert.Same(radio, audio.dialogSource.clip);
+            Assert.True(audio.dialogSource.isPlaying);
+        }
+
+        [Fact]
+        public void MissionChainRestoresCurrentMissionAndDistanceAndAdvancesToTheEnd()
+        {
+            MrAsgharContext context = Boot();
+            MissionControllerV2 chain = context.gameService.missionControllerV2;
+            Assert.Equal(0, chain.currentMission.missionNum);
+            Assert.Equal(0f, chain.coveredPercentDistanceToCurrentMission);
+
+            // What a win (LevelController) and a drive (SceneController) save, read back by the next start.
+            context.saveLoadService.SaveCurrentMissionNum(1);
+            context.saveLoadService.SaveCurrentMissionCoveredDistance(0.4f);
+            StubHost.Reset();
+            chain = Boot().gameService.missionControllerV2;
+            Assert.Equal(1, chain.currentMissionNum);
+            Assert.Equal(1, chain.currentMission.missionNum);
+            Assert.Equal(0.4f, chain.coveredPercentDistanceToCurrentMission);
+
+            for (int next = 2; next < chain.missions.Length; next++)
+            {
+                Assert.True(chain.GoForNextMission());
+                Assert.Equal(next, chain.currentMission.missionNum);
+                Assert.Equal(0f, chain.coveredPercentDistanceToCurrentMission);
+            }
+            Assert.False(chain.GoForNextMission()); // missions end: the last one stays current
+            Assert.Equal(chain.missions.Length - 1, chain.currentMissionNum);
         }
 
         [Fact]

@@ -27,6 +27,17 @@ namespace MrAsghar2.Tests
 
         public MenuTests() { save = new SaveLoadService(); }
 
+        // The volumes live in statics across scenes and the phone's event outlives a scene: put
+        // them back and let the title go, for the tests that follow.
+        public override void Dispose()
+        {
+            AudioContext2D.Instance.SetMusicVolume(1f);
+            AudioContext2D.Instance.SetSFXVolume(1f);
+            AudioContext2D.Instance.SetDialogVolume(1f);
+            if (title != null) Object.DestroyImmediate(title.gameObject);
+            base.Dispose();
+        }
+
         static void Tap(Button button) { button.OnPointerClick(new PointerEventData(EventSystem.current)); }
 
         static T Make<T>(string name, Transform parent, bool active = true) where T : Component
@@ -228,6 +239,10 @@ namespace MrAsghar2.Tests
             Phone.Collected(-1, 100);
             Assert.Equal(850, props.GetItValue("coin"));
             Assert.Equal(850, save.LoadProperty("coin", 0));
+            Tap(title.soundButton);
+            Tap(title.musicButton);
+            Assert.Equal((1f, 0.5f), (AudioContext2D.sfxVolume, AudioContext2D.musicVolume));
+            Assert.True(save.LoadProperty("soundIsOn", false) && save.LoadProperty("musicIsOn", false));
             Assert.Empty(StubHost.exceptions);
         }
 
@@ -352,7 +367,7 @@ namespace MrAsghar2.Tests
             Assert.Equal("no coin", ui.messageBox.messageText.text);
             Assert.Equal((10, 10), (context.playerPropertyService.GetItValue("coin"), save.LoadProperty("coin", -1)));
             Assert.Equal(WeaponsItem.NormalPipe, context.gameService.weaponManager.currentWeapon.weaponModel);
-            Assert.DoesNotContain(context.gameService.weaponManager.weapons, w => w.unlocked);
+            Assert.DoesNotContain(context.gameService.weaponManager.weapons, w => w.unlocked && !w.defaultWeapon);
             Tap(ui.messageBox.confirmButtom);
             Assert.False(ui.messageBox.messageboxObject.activeSelf);
             Assert.True(ui.coinShopController.shopPanel.activeSelf);

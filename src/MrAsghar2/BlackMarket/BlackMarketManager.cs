@@ -430,7 +430,7 @@ namespace MrAsghar2.BlackMarket
                 if (randomNum >= chanceAcumulator && randomNum < (chanceAcumulator + sweeties[i].chance))
                 {
                     var pProduct = sweeties[i];
-                    num = i;
+                    num = System.Array.IndexOf(sweetyProducts, pProduct);
 
                     totalChance = totalChance - sweeties[i].chance;
                     sweeties.RemoveAt(i);
@@ -454,7 +454,7 @@ namespace MrAsghar2.BlackMarket
                 if (randomNum >= chanceAcumulator && randomNum < (chanceAcumulator + drinks[i].chance))
                 {
                     var pProduct = drinks[i];
-                    num = i;
+                    num = System.Array.IndexOf(drinkProducts, pProduct);
 
                     totalChance = totalChance - drinks[i].chance;
                     drinks.RemoveAt(i);
@@ -478,7 +478,7 @@ namespace MrAsghar2.BlackMarket
                 if (randomNum >= chanceAcumulator && randomNum < (chanceAcumulator + fruits[i].chance))
                 {
                     var pProduct = fruits[i];
-                    num = i;
+                    num = System.Array.IndexOf(fruitProducts, pProduct);
 
                     totalChance = totalChance - fruits[i].chance;
                     fruits.RemoveAt(i);
@@ -502,7 +502,7 @@ namespace MrAsghar2.BlackMarket
                 if (randomNum >= chanceAcumulator && randomNum < (chanceAcumulator + tools[i].chance))
                 {
                     var pProduct = tools[i];
-                    num = i;
+                    num = System.Array.IndexOf(toolProducts, pProduct);
 
                     totalChance = totalChance - tools[i].chance;
                     tools.RemoveAt(i);

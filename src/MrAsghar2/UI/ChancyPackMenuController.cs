@@ -362,8 +362,14 @@ namespace MrAsghar2.UI
             else
                 count = 3;
 
-            propertyService.AddItValue(weapons[Id].type.ToString(), count);
-            saveLoadService.SaveProperty(weapons[Id].type.ToString(), propertyService.GetItValue(weapons[Id].type.ToString(), 0));
+            WeaponSystem.Weapon weapon = null;
+            if (asgharContext.gameService.weaponManager.TryGetWeapon(weapons[Id].type, ref weapon))
+            {
+                asgharContext.gameService.weaponManager.SetWeaponUnlocked(weapons[Id].type);
+                weapon.currentStrenght = weapon.strenght;
+                saveLoadService.SaveWeaponUnlocked(weapon, true);
+                saveLoadService.SaveWeaponStrength(weapon);
+            }
         }
     }
 }

@@ -37,6 +37,7 @@ namespace MrAsghar2.UI
 
         public void SetPanel(UnityEngine.Events.UnityAction playButtonAction, MissionV2 mission)
         {
+            playButton.onClick.RemoveAllListeners();
             playButton.onClick.AddListener(playButtonAction);
             playButtonEnergyText.text = mission.needEnergy.ToString();
             missionNameText.text = mission.faName;

@@ -35,6 +35,8 @@ namespace MrAsghar2.UI
         {
             messageText.text = message;
             buttonText.text = getRewardBtnText;
+            confirmButtom.onClick.RemoveAllListeners();
+            confirmButtom.onClick.AddListener(CloseBox);
             messageboxObject.SetActive(true);
         }
 
