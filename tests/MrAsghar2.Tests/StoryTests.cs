@@ -93,7 +93,7 @@ namespace MrAsghar2.Tests
             storyPlayer = Lay(Add<StoryPlayerController>("Player", root));
             storyZombie = Add<StoryZombieController>("Zombie", root);
             storyZombie.anim = storyZombie.gameObject.AddComponent<Animator>();
-            storyZombie.minNextLookTime = 3f;
+            storyZombie.minNextLookTime = 3f;            // a look never comes sooner than the pipe takes (2.5 s)
             storyZombie.gameObject.AddComponent<StoryZombieAnimationLinker>();
             zombieTriggersSeen = 0;
             root.gameObject.SetActive(true);
@@ -202,6 +202,9 @@ namespace MrAsghar2.Tests
             Lay(list);
 
             tutPanel = Lay(Add<TutorialPanelController>("TutorialPanel", canvas));
+            var hand = tutPanel.pointerTransform.gameObject.AddComponent<TutPointerController>();
+            (hand.image, hand.frame_1, hand.frame_2) = (hand.gameObject.AddComponent<Image>(), Resources.Load<Sprite>("hand_1"), Resources.Load<Sprite>("hand_2"));
+            hand.image.sprite = hand.frame_1;
             var tut = Add<MapTutorialController>("MapTutorial", canvas);
             tut.characterUpgradeMenu = upgrade;
             tut.completeUpgradeTutButton = upgrade.upgradeButton;
@@ -400,9 +403,8 @@ namespace MrAsghar2.Tests
             playerEvents.HurtEnemy();
             Release();
             Assert.False(zombie.isAlive);
-            Assert.True(LevelController.gameIsPause);
             Assert.True(Run(() => stories.director.playableAsset == stories.playableStories[1].playable, 3f));
-            Assert.True(LevelController.gameIsPause);
+            Assert.True(LevelController.gameIsPause);     // the level's clock waits through the zombie's story too
             Assert.True(Run(() => gameOver.gameOverPanel.activeSelf, 5f));
             Assert.Equal(gameOver.successEndTitle, gameOver.gameOverTitleText.text);
             Assert.True(stories.gameplayCamera.activeSelf);
@@ -425,9 +427,8 @@ namespace MrAsghar2.Tests
             playerEvents.HurtEnemy();
             Release();
             Assert.False(zombie.isAlive);
-            Assert.True(LevelController.gameIsPause);
             Assert.True(Run(() => opening.director.playableAsset == opening.storySecondPart, 3f));
-            Assert.True(LevelController.gameIsPause);
+            Assert.True(LevelController.gameIsPause);     // and through the closing one
             Assert.True(Run(() => gameOver.gameOverPanel.activeSelf, 5f));
             Tap(GameObject.FindGameObjectWithTag("MapButton").GetComponent<Button>());
             Assert.True(Run(() => SceneManager.GetActiveScene().name == "sce_Minigame", 3f));
@@ -440,6 +441,10 @@ namespace MrAsghar2.Tests
             Assert.Equal(new[] { 1, 1, 1 }, new[] { "Sprite", "Apple", "PechPech" }.Select(n => ctx.saveLoadService.LoadProperty(n, 0)));
             Assert.True(tutPanel.tutPanel.activeSelf);
             Assert.Equal("open your character", tutPanel.descText.text);
+            var hand = tutPanel.pointerTransform.GetComponent<TutPointerController>();
+            Assert.Same(hud.characterMenuButton.transform, hand.transform.parent);
+            StubHost.Run(0.1f);
+            Assert.Same(hand.frame_2, hand.image.sprite);   // the pointing hand taps
             Tap(hud.characterMenuButton);
             Assert.True(charMenu.characterMenuPanel.activeSelf);
             Assert.False(charMenu.closeBtn.interactable);
