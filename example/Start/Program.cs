@@ -42,6 +42,8 @@ public static class Program
     public static void Main()
     {
         Console.WriteLine("Saves in " + Application.persistentDataPath);
+        bool firstRun = !new SaveLoadService().LoadProperty("FST", false);
+        Console.WriteLine(firstRun ? "First run: the first-run values are granted and saved" : "Saved game found: nothing is granted");
         MrAsgharContext context = Boot();
         bool loaded = StubHost.RunUntil(() => SceneManager.GetActiveScene().name != "Boot", 30f);
         var props = context.playerPropertyService;

@@ -282,8 +282,9 @@ namespace UnityEngine
         /// <summary>min included, max excluded.</summary>
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         /// <summary>min and max included.</summary>
-        public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-        public static float value { get { return (float)rng.NextDouble(); } }
+        public static float Range(float min, float max) { return min + value * (max - min); }
+        /// <summary>Between 0 and 1, both included.</summary>
+        public static float value { get { return rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
         public static Vector2 insideUnitCircle
         {
             get { float a = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); }
