@@ -255,8 +255,7 @@ namespace UnityEngine
         {
             get
             {
-                var cams = FindObjectsOfType<Camera>();
-                return cams.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cams.FirstOrDefault();
+                return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
             }
         }
 

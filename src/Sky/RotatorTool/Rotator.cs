@@ -46,12 +46,12 @@ namespace Sky.RotatorTool
 
                     if ((rotatingObjects[i].settings.remainingRotation - deltaSpeed) > 0f)
                     {
-                        rotatingObjects[i].rObject.Rotate(rotatingObjects[i].settings.vectAxis, rotatingObjects[i].settings.dir * deltaSpeed);
+                        rotatingObjects[i].rObject.Rotate(rotatingObjects[i].settings.vectAxis, rotatingObjects[i].settings.dir * deltaSpeed, rotatingObjects[i].settings.space);
                         rotatingObjects[i].settings.remainingRotation -= deltaSpeed;
                     }
                     else
                     {
-                        rotatingObjects[i].rObject.Rotate(rotatingObjects[i].settings.vectAxis, rotatingObjects[i].settings.dir * rotatingObjects[i].settings.remainingRotation);
+                        rotatingObjects[i].rObject.Rotate(rotatingObjects[i].settings.vectAxis, rotatingObjects[i].settings.dir * rotatingObjects[i].settings.remainingRotation, rotatingObjects[i].settings.space);
                         rotatingObjects[i].expire = true;
                         expireCounter++;
                     }
