@@ -129,7 +129,6 @@ namespace MrAsghar2.Tests
             box.messageboxObject = Make<Transform>("Box", box.transform, false).gameObject;
             Lay(box, box.messageboxObject.transform).noCoinFaText = "no coin";
             Lay(Make<CoinShopController>("CoinShop", canvas));
-            Make<InAppPurchaseController>("InAppPurchase", canvas);
 
             var menu = Make<CharacterMenuController>("CharacterMenu", canvas);
             menu.characterMenuBtn = hud.characterMenuButton;
@@ -197,7 +196,6 @@ namespace MrAsghar2.Tests
             StubHost.RegisterScene("sce_Minigame", DriveScene);
             StubHost.RegisterScene("sce_NewGameMap", MapScene);
             MrAsgharContext context = Boot();
-            InAppPurchases.Instance.items = Enumerable.Range(0, 13).Select(i => new StoreItems { id = "product_" + i }).ToArray();
             StubHost.Run(3f);   // the title fades in and its buttons wake
             return context;
         }

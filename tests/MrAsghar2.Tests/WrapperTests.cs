@@ -55,13 +55,6 @@ namespace MrAsghar2.Tests
             return ui;
         }
 
-        // The boot scene's store items, one per product of InAppPurchaseController.
-        static void StoreItems()
-        {
-            InAppPurchases.Instance.items = Enumerable.Range(0, 13)
-                .Select(i => new StoreItems { id = "product_" + i, isConsumable = i < 10 }).ToArray();
-        }
-
         [Fact]
         public void WheelSpendsAChipGrantsSavesAndShowsTheLandedPrizeAndRefusesASpinWithoutChips()
         {
@@ -165,9 +158,7 @@ namespace MrAsghar2.Tests
         public void CoinPackGrantsNothingWhileTheStoreAnswersUnpaidAndGrantsAndSavesWhenPaid()
         {
             MrAsgharContext context = Boot();
-            StoreItems();
             MainMenuUIContext ui = MainMenu();
-            Make<InAppPurchaseController>("InAppPurchaseController");
             var shop = Fill(Make<CoinShopController>("CoinShop"));
             StubHost.Frame();
             var save = new SaveLoadService();
@@ -190,7 +181,6 @@ namespace MrAsghar2.Tests
         public void BuyThroughAndroidBridgeReportsTheUnpaidPurchaseFailedToItsCallback()
         {
             Boot();
-            StoreItems();
             var answers = new List<(int index, bool successful)>();
             InAppPurchases.Instance.Buy(11, (index, successful, desc) => answers.Add((index, successful)));
             Assert.Equal(new[] { (11, false) }, answers);
