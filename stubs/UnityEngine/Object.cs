@@ -181,7 +181,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public Scene sceneOf { get { return scene; } }
 
         internal void SetActiveQuiet(bool value) { _activeSelf = value; }
 
@@ -387,16 +386,16 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool startCalled;
-        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
+        internal List<Coroutine> coroutines = new List<Coroutine>();
+        internal List<InvokeEntry> invokes = new List<InvokeEntry>();
 
         public bool useGUILayout { get; set; }
 
         internal void ResetRuntimeState()
         {
             startCalled = false;
-            typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Coroutine>());
-            typeof(MonoBehaviour).GetField("invokes", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<InvokeEntry>());
+            coroutines = new List<Coroutine>();
+            invokes = new List<InvokeEntry>();
         }
 
         public static void print(object message) { Debug.Log(message); }

@@ -36,7 +36,6 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool quitRequested { get; private set; }
         public static string persistentDataPath
         {
             get
@@ -48,7 +47,7 @@ namespace UnityEngine
                 return path;
             }
         }
-        public static void Quit() { quitRequested = true; Console.WriteLine("Application.Quit"); }
+        public static void Quit() { Console.WriteLine("Application.Quit"); }
         public static void OpenURL(string url) { Console.WriteLine("Application.OpenURL " + url); }
     }
 

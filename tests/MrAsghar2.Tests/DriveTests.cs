@@ -30,7 +30,7 @@ namespace MrAsghar2.Tests
         {
             LoadDrive(3);
             Assert.Equal("start the car", play.text.text);
-            Click(play.button);
+            Tap(play.button);
             Drive(() => sc.DistanceCovered > 20f, 30f);
             float fuel = props.GetFatValue("fuel", 0f);
             Assert.Equal(1500f - sc.DistanceCovered * 0.5f, fuel, 0.2f);   // Peykan: 2 a unit at 0.25
@@ -49,11 +49,11 @@ namespace MrAsghar2.Tests
             Assert.Equal((int)health, savedHealth);
             Assert.Equal(1f, save.LoadCurrentMissionCoveredDistance());
 
-            Click(fuelMenu.openBtn);   // fuel bought at the mission re-arms the car, which arrives again at once
-            Click(fuelMenu.buyBtn);
-            Click(play.button);
+            Tap(fuelMenu.openBtn);   // fuel bought at the mission re-arms the car, which arrives again at once
+            Tap(fuelMenu.buyBtn);
+            Tap(play.button);
             Assert.True(StubHost.RunUntil(() => play.text.text == "play mission", 10f));
-            Click(confirm.playButton);
+            Tap(confirm.playButton);
             Assert.Equal(7, props.GetItValue("energy"));
             Assert.Equal("7/20", hud.energyText.text);
             Assert.True(StubHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "sce_level_09", 5f));
@@ -65,23 +65,23 @@ namespace MrAsghar2.Tests
         public void OutOfFuelSellsFuelAndABrokenCarIsRepairedForCoins()
         {
             LoadDrive(3, 10f);
-            Click(play.button);
+            Tap(play.button);
             Drive(() => sc.CurrentCar.IsStopped, 40f);
             Assert.InRange(props.GetFatValue("fuel", 0f), 0f, 0.06f);
             StubHost.Run(40f);   // parked: no zombies come, nothing costs health
             Assert.False(Minigame.Environment.Instance.zombiesPack.IsActive);
             Assert.Equal(100f, health);
             Assert.Equal("buy fuel", play.text.text);
-            Click(play.button);
+            Tap(play.button);
             Assert.True(fuelMenu.panel.activeSelf);
-            Click(fuelMenu.buyBtn);
+            Tap(fuelMenu.buyBtn);
             Assert.Equal(400, props.GetItValue("coin"));
             Assert.InRange(props.GetFatValue("fuel", 0f), 750f, 750.06f);
             Assert.False(fuelMenu.panel.activeSelf);
             Assert.Equal("start the car", play.text.text);
 
             float covered = sc.DistanceCovered;
-            Click(play.button);
+            Tap(play.button);
             Assert.True(StubHost.RunUntil(() => health <= 0f, 60f, 0.1f));   // nobody tends the RPM meter
             Assert.True(sc.DistanceCovered > covered);
             StubHost.Run(4.5f);
@@ -89,7 +89,7 @@ namespace MrAsghar2.Tests
             Assert.True(sc.CurrentCar.breakDownSmoke.activeSelf);
             Assert.True(repair.rapairMissionPanel.activeSelf);
             Assert.Equal("50", repair.coinText.text);
-            Click(repair.repairCarBtn);
+            Tap(repair.repairCarBtn);
             Assert.Equal(350, props.GetItValue("coin"));
             Assert.Equal(100f, health);
             Assert.False(sc.CurrentCar.breakDownSmoke.activeSelf);
@@ -105,13 +105,13 @@ namespace MrAsghar2.Tests
         public void HighRpmAndATemperatureOutsideItsBandCostHealth()
         {
             LoadDrive(3);
-            Click(play.button);
+            Tap(play.button);
             Assert.True(StubHost.RunUntil(() => sc.rpmMeter.RPM > 0.8f, 20f));
             Assert.True(sc.thermometer.Temprature < 0.7f);
             float before = health;
             StubHost.Run(1f);
             Assert.Equal(before - 10f, health, 0.5f);
-            Click(rpmButton);
+            Tap(rpmButton);
             StubHost.Run(1f);
             before = health;
             StubHost.Run(1f);
@@ -121,7 +121,7 @@ namespace MrAsghar2.Tests
             before = health;
             Drive(() => false, 1f, ac: false, fail: false);
             Assert.Equal(before - 4f, health, 0.3f);
-            Click(acButton);
+            Tap(acButton);
             Drive(() => sc.thermometer.Temprature < 0.7f, 3f);
             before = health;
             Drive(() => false, 2f, fail: false);
@@ -132,19 +132,19 @@ namespace MrAsghar2.Tests
         public void TutorialStagePausesTheClockUntilItsControlIsUsed()
         {
             LoadDrive(0);
-            Click(play.button);
+            Tap(play.button);
             Assert.True(StubHost.RunUntil(() => Time.timeScale == 0f, 20f));
             Assert.True(sc.tutorialWindow.isActiveAndEnabled);
             float covered = sc.DistanceCovered;
             StubHost.Run(2f);
             Assert.Equal(covered, sc.DistanceCovered);
-            Click(rpmButton);   // not yet: the window is still up
-            while (sc.tutorialWindow.isActiveAndEnabled) Click(windowButton);
+            Tap(rpmButton);   // not yet: the window is still up
+            while (sc.tutorialWindow.isActiveAndEnabled) Tap(windowButton);
             Assert.Equal(1, TutorialWindow.ToturialSeen);
             StubHost.Run(1f);
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(covered, sc.DistanceCovered);
-            Click(rpmButton);
+            Tap(rpmButton);
             Assert.Equal(1f, Time.timeScale);
             StubHost.Run(1f);
             Assert.True(sc.DistanceCovered > covered);
@@ -172,9 +172,9 @@ namespace MrAsghar2.Tests
         {
             bool held = StubHost.RunUntil(() =>
             {
-                if (sc.rpmMeter.RPM > 0.6f) Click(rpmButton);
+                if (sc.rpmMeter.RPM > 0.6f) Tap(rpmButton);
                 var t = sc.thermometer;
-                if (ac && (t.Temprature >= 0.65f && !t.AcOn || t.Temprature <= 0.35f && t.AcOn)) Click(acButton);
+                if (ac && (t.Temprature >= 0.65f && !t.AcOn || t.Temprature <= 0.35f && t.AcOn)) Tap(acButton);
                 if (sc.brakePedal.IsWarning)
                 {
                     sc.brakePedal.Pedal_Pressed();
@@ -199,7 +199,6 @@ namespace MrAsghar2.Tests
             sc.windowHandle.OnEndDrag(drag);
         }
 
-        static void Click(Button button) { button.OnPointerClick(new PointerEventData(null)); }
 
         #region Scenes
         static GameObject Node(string name, Transform parent = null, bool active = true, float x = 0f, float y = 0f)

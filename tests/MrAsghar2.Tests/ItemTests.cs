@@ -11,15 +11,6 @@ namespace MrAsghar2.Tests
 {
     public class ItemTests : GameTest
     {
-        static T Make<T>(string name, Transform parent) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            return go.AddComponent<T>();
-        }
-
-        static void Tap(Button button) { button.OnPointerClick(new PointerEventData(EventSystem.current)); }
-
         [Fact]
         public void EnergyMakingTurnsThreeHeldFoodsIntoTheirEnergySumUsesThemUpAndSaves()
         {

@@ -35,54 +35,26 @@ namespace MrAsghar2.Tests
             return go;
         }
 
-        static T Add<T>(string name, Transform parent, bool active = true) where T : Component { return Go(name, parent, active).AddComponent<T>(); }
-
-        // Each unset Inspector field gets its own object or part (objects start hidden, as panels do).
-        static readonly Type[] parts = { typeof(Button), typeof(Text), typeof(Image), typeof(Animator), typeof(Transform), typeof(RectTransform), typeof(PlayableDirector) };
-        static T Lay<T>(T c) where T : Component
-        {
-            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
-            {
-                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || f.GetValue(c) is UnityEngine.Object o && o != null) continue;
-                if (f.FieldType == typeof(GameObject)) f.SetValue(c, Go(f.Name, c.transform, false));
-                else if (parts.Contains(f.FieldType)) f.SetValue(c, Go(f.Name, c.transform).AddComponent(f.FieldType));
-                else if (f.FieldType == typeof(Material) || f.FieldType == typeof(Texture2D)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
-            }
-            return c;
-        }
-
-        static LevelSpot Spot(Transform parent, SpotType type, float x)
-        {
-            var spot = Add<LevelSpot>(type.ToString(), parent);
-            spot.transform.position = new Vector3(x, 0f, 0f);
-            spot.type = type;
-            (spot.myAnim, spot.mySprRend, spot.myBoxCollider) = (spot.gameObject.AddComponent<Animator>(), spot.gameObject.AddComponent<SpriteRenderer>(), spot.gameObject.AddComponent<BoxCollider>());
-            spot.aliveZombiePoint = spot.deadZombiePoint = spot.lootPoint = spot.generalPoint = spot.transform;
-            return spot;
-        }
-
-        static void Tap(Button b) { b.OnPointerClick(new PointerEventData(EventSystem.current)); }
-
         // The level: HUD, action button, power-up, pause and game-over panels, the player behind his
         // cover at x 0; what else the scene holds is laid by the caller.
         void Build(Action<Transform> content)
         {
             Transform root = Go("Level", null, false).transform;
-            level = Lay(Add<LevelController>("LevelController", root));
-            level.hudController = Lay(Add<LevelHUDController>("HUD", root));
-            Add<Image>("ActionIcon", root).gameObject.tag = "ActionImageIcon";
-            level.powerUpUI = Lay(Add<PowerUpUIController>("PowerUps", root));
-            level.pauseMenuController = pause = Lay(Add<LevelPauseMenuController>("Pause", root));
-            gameOver = Lay(Add<GameOverUIController2>("GameOver", root));
+            level = Lay(Make<LevelController>("LevelController", root));
+            level.hudController = Lay(Make<LevelHUDController>("HUD", root));
+            Make<Image>("ActionIcon", root).gameObject.tag = "ActionImageIcon";
+            level.powerUpUI = Lay(Make<PowerUpUIController>("PowerUps", root));
+            level.pauseMenuController = pause = Lay(Make<LevelPauseMenuController>("Pause", root));
+            gameOver = Lay(Make<GameOverUIController2>("GameOver", root));
             (gameOver.successEndTitle, gameOver.failEndTitle) = ("won", "lost");
-            Add<Button>("Map", gameOver.gameOverPanel.transform).gameObject.tag = "MapButton";
-            Add<Button>("Retry", gameOver.gameOverPanel.transform).gameObject.tag = "RetryButton";
-            actionButton = Add<EventTrigger>("ActionButton", root);
+            Make<Button>("Map", gameOver.gameOverPanel.transform).gameObject.tag = "MapButton";
+            Make<Button>("Retry", gameOver.gameOverPanel.transform).gameObject.tag = "RetryButton";
+            actionButton = Make<EventTrigger>("ActionButton", root);
             actionButton.triggers.AddRange(new[] { new EventTrigger.Entry(), new EventTrigger.Entry() });
             actionButton.gameObject.AddComponent<ActionButtonsSyncer>();
-            level.player = Lay(Add<PlayerController>("Player", root));
+            level.player = Lay(Make<PlayerController>("Player", root));
             level.player.startPos = new Vector3(-4f, 0f, 0f);
-            level.player.shotgunManager = Lay(Add<ShotgunManager>("Shotgun", level.player.transform));
+            level.player.shotgunManager = Lay(Make<ShotgunManager>("Shotgun", level.player.transform));
             playerAnim = (Animator)typeof(PlayerController).GetField("anim", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level.player);
             playerEvents = playerAnim.gameObject.AddComponent<PlayerAnimatorEventConector>();
             content(root);
@@ -119,20 +91,20 @@ namespace MrAsghar2.Tests
         {
             StartLevel(root =>
             {
-                stories = Lay(Add<StoryLevelsController>("Stories", root));
+                stories = Lay(Make<StoryLevelsController>("Stories", root));
                 var asset = ScriptableObject.CreateInstance<PlayableAsset>();
                 asset.length = 2;
                 var story = new MrAsghar2.PlayableStories { playable = asset, onStart = new UnityEngine.Events.UnityEvent(), onEnd = new UnityEngine.Events.UnityEvent() };
                 stories.playableStories = new[] { story };
                 if (heshmat)
                 {
-                    var events = Add<StoryEvents_3>("StoryEvents", root);
+                    var events = Make<StoryEvents_3>("StoryEvents", root);
                     (events.levelController, events.storyLevelController, events.toStorySpot) = (level, stories, Spot(root, SpotType.Other, 3f));
                     story.onEnd.AddListener(events.EndStory);
                 }
                 else
                 {
-                    var events = Add<StoryEvents_4>("StoryEvents", root);
+                    var events = Make<StoryEvents_4>("StoryEvents", root);
                     (events.levelController, events.storyLevelController, events.toStorySpot) = (level, stories, Spot(root, SpotType.Other, 3f));
                     story.onEnd.AddListener(events.EndStory);
                 }
@@ -204,16 +176,16 @@ namespace MrAsghar2.Tests
             ShootButtonController shootButton = null;
             StartLevel(root =>
             {
-                scenery = level.scenePartManager = Add<ScenePartManager>("Parts", root);
+                scenery = level.scenePartManager = Make<ScenePartManager>("Parts", root);
                 scenery.backgroundRenderer = scenery.gameObject.AddComponent<SpriteRenderer>();
                 GameObject street = Go("Street", root, false), yard = Go("Yard", root, false);
                 scenery.sceneParts = new[] { new ScenePart { part = street, backgroundAddress = "street" }, new ScenePart { part = yard, backgroundAddress = "yard" } };
                 Spot(street.transform, SpotType.NextArea, 3f);
                 LevelSpot zombieSpot = Spot(yard.transform, SpotType.AliveZombie, 3f);
-                zombie = zombieSpot.enemyController = Add<EnemyController>("Zombie", zombieSpot.transform);
+                zombie = zombieSpot.enemyController = Make<EnemyController>("Zombie", zombieSpot.transform);
                 zombie.anim = zombie.gameObject.AddComponent<Animator>();
                 (zombie.health, zombie.instantLookBackChance, zombie.minNextLookTime, zombie.maxNextLookTime) = (30f, 0f, 60f, 60f);
-                shootButton = Lay(Add<ShootButtonController>("ShootButton", root));
+                shootButton = Lay(Make<ShootButtonController>("ShootButton", root));
                 shootButton.bulletsObjects = new GameObject[0];
                 shootButton.gameObject.AddComponent<EventTrigger>();
                 ctx.gameService.shotgunUnlocked = true;
@@ -254,7 +226,7 @@ namespace MrAsghar2.Tests
         {
             new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
             var canvas = new GameObject("Canvas").AddComponent<Canvas>();
-            var rect = Add<RectTransform>("Pointer", canvas.transform);
+            var rect = Make<RectTransform>("Pointer", canvas.transform);
             rect.position = new Vector3(960f, 540f, 0f);
             var image = rect.gameObject.AddComponent<Image>();
             var pointer = rect.gameObject.AddComponent<PointerController>();

@@ -48,19 +48,6 @@ namespace MrAsghar2.Tests
             target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
         }
 
-        static LevelSpot Spot(Transform parent, SpotType type, float x)
-        {
-            GameObject go = Obj(parent, type.ToString(), "LevelSpot");
-            go.transform.position = new Vector3(x, 0, 0);
-            var spot = go.AddComponent<LevelSpot>();
-            spot.type = type;
-            spot.myAnim = go.AddComponent<Animator>();
-            spot.mySprRend = go.AddComponent<SpriteRenderer>();
-            spot.myBoxCollider = go.AddComponent<BoxCollider>();
-            spot.aliveZombiePoint = spot.deadZombiePoint = spot.lootPoint = spot.generalPoint = go.transform;
-            return spot;
-        }
-
         // The level: the player behind cover at x 0, one zombie at x 3 whose body holds a few coins,
         // the exit at x 8, the HUD with the action and shoot buttons, the power-up and game-over panels.
         void Build(float lookBackAtOnceChance, LevelConditions conditions)

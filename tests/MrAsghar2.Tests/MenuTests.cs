@@ -38,30 +38,6 @@ namespace MrAsghar2.Tests
             base.Dispose();
         }
 
-        static void Tap(Button button) { button.OnPointerClick(new PointerEventData(EventSystem.current)); }
-
-        static T Make<T>(string name, Transform parent, bool active = true) where T : Component
-        {
-            var go = new GameObject(name);
-            go.SetActive(active);
-            go.transform.SetParent(parent);
-            return go.AddComponent<T>();
-        }
-
-        // As the scene holds them: each unset button, text, image, animator, transform, scroll rect
-        // and object field gets its own object under `under` (objects start hidden, as panels do).
-        static readonly System.Type[] uiTypes = { typeof(Button), typeof(Text), typeof(Image), typeof(Animator), typeof(Transform), typeof(RectTransform), typeof(ScrollRect) };
-        static T Lay<T>(T c, Transform under = null) where T : Component
-        {
-            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.GetValue(c) is Object o && o != null) continue;
-                if (f.FieldType == typeof(GameObject)) f.SetValue(c, Make<Transform>(f.Name, under ?? c.transform, false).gameObject);
-                else if (uiTypes.Contains(f.FieldType)) f.SetValue(c, Make<Transform>(f.Name, under ?? c.transform).gameObject.AddComponent(f.FieldType));
-            }
-            return c;
-        }
-
         // A scroll-snap rect whose content's children are its pages, with its next and previous buttons.
         static ScrollSnapRect Snap(Transform parent, out Transform pages)
         {

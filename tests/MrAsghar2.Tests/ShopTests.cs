@@ -32,30 +32,6 @@ namespace MrAsghar2.Tests
 
         PlayerPropertyService props { get { return context.playerPropertyService; } }
 
-        static void Tap(Button button) { button.OnPointerClick(new PointerEventData(EventSystem.current)); }
-
-        static T Make<T>(string name, Transform parent, bool active = true) where T : Component
-        {
-            var go = new GameObject(name);
-            go.SetActive(active);
-            go.transform.SetParent(parent);
-            return go.AddComponent<T>();
-        }
-
-        // Each unset button, text, image, animator, transform and object field gets its own object
-        // under the component, as the scene holds them; object fields (panels) start hidden.
-        static readonly System.Type[] uiTypes = { typeof(Button), typeof(Text), typeof(Image), typeof(Animator), typeof(Transform), typeof(RectTransform) };
-        static T Lay<T>(T c) where T : Component
-        {
-            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.GetValue(c) is Object o && o != null) continue;
-                if (f.FieldType == typeof(GameObject)) f.SetValue(c, Make<Transform>(f.Name, c.transform, false).gameObject);
-                else if (uiTypes.Contains(f.FieldType)) f.SetValue(c, Make<Transform>(f.Name, c.transform).gameObject.AddComponent(f.FieldType));
-            }
-            return c;
-        }
-
         /// <summary>Boots a returning player with the given saved values and loads sce_Minigame with
         /// sce_NewGameMap beside it.</summary>
         void LoadMap(float fuel, params (string name, int value)[] saved)

@@ -36,25 +36,7 @@ namespace MrAsghar2.Tests
             return go;
         }
 
-        static T Add<T>(string name, Transform parent, bool active = true) where T : Component { return Go(name, parent, active).AddComponent<T>(); }
-
-        // As the scene holds them: each unset Inspector field of an object, a part, a material or a
-        // texture gets its own (objects start hidden, as panels do).
-        static readonly Type[] parts = { typeof(Button), typeof(Text), typeof(Image), typeof(Animator), typeof(Transform), typeof(RectTransform), typeof(AudioSource), typeof(PlayableDirector), typeof(ScrollRect) };
-        static T Lay<T>(T c) where T : Component
-        {
-            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
-            {
-                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || f.GetValue(c) is UnityEngine.Object o && o != null) continue;
-                if (f.FieldType == typeof(GameObject)) f.SetValue(c, Go(f.Name, c.transform, false));
-                else if (parts.Contains(f.FieldType)) f.SetValue(c, Go(f.Name, c.transform).AddComponent(f.FieldType));
-                else if (f.FieldType == typeof(Material) || f.FieldType == typeof(Texture2D)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
-            }
-            return c;
-        }
-
         static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
-        static void Tap(Button b) { b.OnPointerClick(new PointerEventData(EventSystem.current)); }
         static PlayableAsset Cinematic(double seconds) { var a = ScriptableObject.CreateInstance<PlayableAsset>(); a.length = seconds; return a; }
         static bool Run(Func<bool> until, float max = 20f) { return StubHost.RunUntil(until, max); }
 
@@ -84,14 +66,14 @@ namespace MrAsghar2.Tests
         void BuildFirstStory()
         {
             Transform root = Go("Story", null, false).transform;
-            story = Lay(Add<StoryGamePlayController>("StoryGamePlay", root));
+            story = Lay(Make<StoryGamePlayController>("StoryGamePlay", root));
             (story.storyFirstPart, story.storySecondPart, story.storyLastPart) = (Cinematic(4), Cinematic(2), Cinematic(2));
             story.retryButton.transform.SetParent(story.gameOverPanel.transform);
-            firstTut = Lay(Add<FirstTutorialController>("FirstTutorial", root));
+            firstTut = Lay(Make<FirstTutorialController>("FirstTutorial", root));
             firstTut.tutPanel.SetActive(true);
             (firstTut.descOne, firstTut.descTwo) = ("stay behind the cover", "hold to take the pipe");
-            storyPlayer = Lay(Add<StoryPlayerController>("Player", root));
-            storyZombie = Add<StoryZombieController>("Zombie", root);
+            storyPlayer = Lay(Make<StoryPlayerController>("Player", root));
+            storyZombie = Make<StoryZombieController>("Zombie", root);
             storyZombie.anim = storyZombie.gameObject.AddComponent<Animator>();
             storyZombie.minNextLookTime = 3f;            // a look never comes sooner than the pipe takes (2.5 s)
             storyZombie.gameObject.AddComponent<StoryZombieAnimationLinker>();
@@ -150,18 +132,18 @@ namespace MrAsghar2.Tests
         static void BuildDrive()
         {
             Transform root = Go("Minigame", null, false).transform;
-            var sc = Add<SceneController>("SceneController", root);
-            sc.startTheCarButtonGameObject = Lay(Add<PlayButtonController>("PlayButton", root)).gameObject;
-            (sc.healthBar, sc.quoteBox, sc.tutorialWindow) = (Lay(Add<HealthBar>("HealthBar", root)), Lay(Add<QuoteBox>("QuoteBox", root)), Lay(Add<TutorialWindow>("TutorialWindow", root)));
+            var sc = Make<SceneController>("SceneController", root);
+            sc.startTheCarButtonGameObject = Lay(Make<PlayButtonController>("PlayButton", root)).gameObject;
+            (sc.healthBar, sc.quoteBox, sc.tutorialWindow) = (Lay(Make<HealthBar>("HealthBar", root)), Lay(Make<QuoteBox>("QuoteBox", root)), Lay(Make<TutorialWindow>("TutorialWindow", root)));
             Transform widgets = Go("Widgets", root, false).transform;
-            (sc.rpmMeter, sc.thermometer, sc.brakePedal) = (Add<RPMMeter>("RPM", widgets), Add<Thermometer>("Thermometer", widgets), Add<BrakePedal>("Pedal", widgets));
+            (sc.rpmMeter, sc.thermometer, sc.brakePedal) = (Make<RPMMeter>("RPM", widgets), Make<Thermometer>("Thermometer", widgets), Make<BrakePedal>("Pedal", widgets));
             sc.rpmMeter.gameObject.AddComponent<Button>();
-            sc.carPrefabs = Enum.GetNames(typeof(CarType)).Select(n => { var car = Add<CarManager>(n, root, false); car.myTransform = car.transform; return car.gameObject; }).ToArray();
+            sc.carPrefabs = Enum.GetNames(typeof(CarType)).Select(n => { var car = Make<CarManager>(n, root, false); car.myTransform = car.transform; return car.gameObject; }).ToArray();
             Lay(sc);
-            var env = Add<Minigame.Environment>("Environment", root);
-            env.cameraInfo = Add<CameraInfo>("Camera", root);
+            var env = Make<Minigame.Environment>("Environment", root);
+            env.cameraInfo = Make<CameraInfo>("Camera", root);
             (env.cameraInfo.cam, env.cameraInfo.cameraTransform) = (env.cameraInfo.gameObject.AddComponent<Camera>(), env.cameraInfo.transform);
-            env.zombiesPack = Lay(Add<ZombiesPack>("Zombies", root, false));
+            env.zombiesPack = Lay(Make<ZombiesPack>("Zombies", root, false));
             env.zombiesPack.myGameObject = env.zombiesPack.gameObject;
             root.gameObject.SetActive(true);
         }
@@ -181,31 +163,31 @@ namespace MrAsghar2.Tests
         void BuildMap()
         {
             Transform canvas = Go("MapCanvas", null, false).transform;
-            var ui = Add<MainMenuUIContext>("UIContext", canvas);
-            ui.mainMenuHUDManager = hud = Lay(Add<MainMenuHUDManager>("HUD", canvas));
-            ui.chipUIManager = Lay(Add<ChipUIManager>("Chips", canvas));
-            var mapUI = Lay(Add<NewMapUIActivator>("MapUI", canvas));
+            var ui = Make<MainMenuUIContext>("UIContext", canvas);
+            ui.mainMenuHUDManager = hud = Lay(Make<MainMenuHUDManager>("HUD", canvas));
+            ui.chipUIManager = Lay(Make<ChipUIManager>("Chips", canvas));
+            var mapUI = Lay(Make<NewMapUIActivator>("MapUI", canvas));
             mapUI.mapCanvasObjects = new[] { Go("MapButtons", canvas) };
-            var dialogs = Add<MapStoryDialogManager>("StoryDialogs", canvas);
+            var dialogs = Make<MapStoryDialogManager>("StoryDialogs", canvas);
             for (int chain = 0; chain < 2; chain++)
                 dialogs.chainDialogs.Add(new DialogChain { dialogs = new[] { new AudioClip { name = chain + "a", length = 0.1f }, new AudioClip { name = chain + "b", length = 0.1f } } });
 
-            charMenu = ui.characterMenuController = Add<CharacterMenuController>("CharacterMenu", canvas);
+            charMenu = ui.characterMenuController = Make<CharacterMenuController>("CharacterMenu", canvas);
             charMenu.characterMenuBtn = hud.characterMenuButton;
             Lay(charMenu);
-            var upgrade = charMenu.chUpgradeMenu = Lay(Add<CharacterUpgradeMenu>("UpgradeTab", charMenu.upgradeMenuPanel.transform));
-            var list = upgrade.listMenu = Add<ItemListMenu>("FoodList", canvas);
+            var upgrade = charMenu.chUpgradeMenu = Lay(Make<CharacterUpgradeMenu>("UpgradeTab", charMenu.upgradeMenuPanel.transform));
+            var list = upgrade.listMenu = Make<ItemListMenu>("FoodList", canvas);
             list.menuPanel = Go("ListPanel", list.transform, false);
-            var item = Add<ItemButton>("FoodButton", list.menuPanel.transform);
+            var item = Make<ItemButton>("FoodButton", list.menuPanel.transform);
             list.itemButton = item.myBtn = item.gameObject.AddComponent<Button>();
             list.itemButtonRect = (RectTransform)Lay(item).transform;
             Lay(list);
 
-            tutPanel = Lay(Add<TutorialPanelController>("TutorialPanel", canvas));
+            tutPanel = Lay(Make<TutorialPanelController>("TutorialPanel", canvas));
             var hand = tutPanel.pointerTransform.gameObject.AddComponent<TutPointerController>();
             (hand.image, hand.frame_1, hand.frame_2) = (hand.gameObject.AddComponent<Image>(), Resources.Load<Sprite>("hand_1"), Resources.Load<Sprite>("hand_2"));
             hand.image.sprite = hand.frame_1;
-            var tut = Add<MapTutorialController>("MapTutorial", canvas);
+            var tut = Make<MapTutorialController>("MapTutorial", canvas);
             tut.characterUpgradeMenu = upgrade;
             tut.completeUpgradeTutButton = upgrade.upgradeButton;
             tut.upgradeSteps = new[]
@@ -230,16 +212,6 @@ namespace MrAsghar2.Tests
         StoryLevelController_2 opening;
         StoryLevelsController stories;
 
-        static LevelSpot Spot(Transform parent, SpotType type, float x)
-        {
-            var spot = Add<LevelSpot>(type.ToString(), parent);
-            spot.transform.position = new Vector3(x, 0f, 0f);
-            spot.type = type;
-            (spot.myAnim, spot.mySprRend, spot.myBoxCollider) = (spot.gameObject.AddComponent<Animator>(), spot.gameObject.AddComponent<SpriteRenderer>(), spot.gameObject.AddComponent<BoxCollider>());
-            spot.aliveZombiePoint = spot.deadZombiePoint = spot.lootPoint = spot.generalPoint = spot.transform;
-            return spot;
-        }
-
         static PlayableStories Story(PlayableAsset asset, UnityAction onEnd)
         {
             var s = new PlayableStories { playable = asset, onStart = new UnityEvent(), onEnd = new UnityEvent() };
@@ -255,19 +227,19 @@ namespace MrAsghar2.Tests
         void BuildLevel(bool withOpening)
         {
             Transform root = Go("Level", null, false).transform;
-            level = Lay(Add<LevelController>("LevelController", root));
+            level = Lay(Make<LevelController>("LevelController", root));
             level.startWithCinematic = withOpening;
-            level.hudController = Lay(Add<LevelHUDController>("HUD", root));
-            Add<Image>("ActionIcon", root).gameObject.tag = "ActionImageIcon";
-            level.powerUpUI = Lay(Add<PowerUpUIController>("PowerUps", root));
-            gameOver = Lay(Add<GameOverUIController2>("GameOver", root));
+            level.hudController = Lay(Make<LevelHUDController>("HUD", root));
+            Make<Image>("ActionIcon", root).gameObject.tag = "ActionImageIcon";
+            level.powerUpUI = Lay(Make<PowerUpUIController>("PowerUps", root));
+            gameOver = Lay(Make<GameOverUIController2>("GameOver", root));
             (gameOver.successEndTitle, gameOver.failEndTitle) = ("won", "lost");
-            Add<Button>("Map", gameOver.gameOverPanel.transform).gameObject.tag = "MapButton";
-            Add<Button>("Retry", gameOver.gameOverPanel.transform).gameObject.tag = "RetryButton";
-            actionButton = Add<EventTrigger>("ActionButton", root);
+            Make<Button>("Map", gameOver.gameOverPanel.transform).gameObject.tag = "MapButton";
+            Make<Button>("Retry", gameOver.gameOverPanel.transform).gameObject.tag = "RetryButton";
+            actionButton = Make<EventTrigger>("ActionButton", root);
             actionButton.triggers.AddRange(new[] { new EventTrigger.Entry(), new EventTrigger.Entry() });
             actionButton.gameObject.AddComponent<ActionButtonsSyncer>();
-            level.player = Lay(Add<PlayerController>("Player", root));
+            level.player = Lay(Make<PlayerController>("Player", root));
             level.player.startPos = new Vector3(-4f, 0f, 0f);
             playerAnim = Field<Animator>(level.player, "anim");
             playerEvents = playerAnim.gameObject.AddComponent<PlayerAnimatorEventConector>();
@@ -276,23 +248,23 @@ namespace MrAsghar2.Tests
             StoryEvents_2 events = null;
             if (withOpening)
             {
-                opening = Lay(Add<StoryLevelController_2>("Story", root));
+                opening = Lay(Make<StoryLevelController_2>("Story", root));
                 (opening.storyFirstPart, opening.storySecondPart, opening.levelController) = (Cinematic(3), Cinematic(2), level);
             }
             else
             {
-                var scenery = level.scenePartManager = Add<ScenePartManager>("Parts", root);
+                var scenery = level.scenePartManager = Make<ScenePartManager>("Parts", root);
                 scenery.backgroundRenderer = scenery.gameObject.AddComponent<SpriteRenderer>();
                 GameObject street = Go("Street", root), yard = Go("Yard", root, false);
                 scenery.sceneParts = new[] { new ScenePart { part = street, backgroundAddress = "street" }, new ScenePart { part = yard, backgroundAddress = "yard" } };
                 zombiePlace = yard.transform;
-                stories = Lay(Add<StoryLevelsController>("Stories", root));
-                events = Add<StoryEvents_2>("StoryEvents", root);
+                stories = Lay(Make<StoryLevelsController>("Stories", root));
+                events = Make<StoryEvents_2>("StoryEvents", root);
                 (events.levelController, events.storyLevelController, events.toStorySpot) = (level, stories, Spot(street.transform, SpotType.Other, 3f));
                 stories.playableStories = new[] { Story(Cinematic(3), events.EndStory_PartOne), Story(Cinematic(2), events.EndStory_PartTwo) };
             }
             LevelSpot zombieSpot = Spot(zombiePlace, SpotType.AliveZombie, 3f);
-            zombie = zombieSpot.enemyController = Add<EnemyController>("Zombie", zombieSpot.transform);
+            zombie = zombieSpot.enemyController = Make<EnemyController>("Zombie", zombieSpot.transform);
             zombie.anim = zombie.gameObject.AddComponent<Animator>();
             (zombie.health, zombie.instantLookBackChance, zombie.minNextLookTime, zombie.maxNextLookTime) = (1f, 0f, 60f, 60f);
             if (withOpening) opening.zombieCtrl = zombie;

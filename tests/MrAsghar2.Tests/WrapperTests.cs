@@ -19,15 +19,6 @@ namespace MrAsghar2.Tests
 {
     public class WrapperTests : GameTest
     {
-        static void Tap(Button button) { button.OnPointerClick(new PointerEventData(EventSystem.current)); }
-
-        static T Make<T>(string name, Transform parent = null) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            return go.AddComponent<T>();
-        }
-
         // Gives every unset button, text, image, animator and object field of the component its own
         // object under the component, as the scene would.
         static T Fill<T>(T c) where T : Component
