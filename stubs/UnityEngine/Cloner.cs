@@ -67,6 +67,11 @@ namespace UnityEngine
         static object CopySerialized(object value, Dictionary<Object, Object> map, int depth)
         {
             object copy = memberwiseClone.Invoke(value, null);
+            // A UnityEvent's copy gets a listener list of its own, holding what the original held.
+            if (copy is Events.UnityEventBase)
+                for (Type type = copy.GetType(); type != typeof(Events.UnityEventBase); type = type.BaseType)
+                    foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (f.GetValue(copy) is IList calls) f.SetValue(copy, Activator.CreateInstance(f.FieldType, calls));
             if (depth < 4) Remap(copy, map, depth + 1);
             return copy;
         }

@@ -291,7 +291,7 @@ namespace MrAsghar2.Tests
             ability.Init(CharacterModel.Hooshangi, 0, 0, 0, 31);   // a returning player one level short of the cap
             save.SaveCharacterAbility(CharacterModel.Hooshangi, ability);
             save.SaveProperty("FST", true);
-            foreach (var (name, count) in new[] { ("coin", 60000), ("Apple", 1), ("MilkShake", 1), ("Donut", 1) }) save.SaveProperty(name, count);
+            foreach (var (name, count) in new[] { ("coin", 60000), ("Apple", 1), ("MilkShake", 1), ("Cola", 1), ("Donut", 1) }) save.SaveProperty(name, count);
             MrAsgharContext context = BootToMap();
             PlayerPropertyService props = context.playerPropertyService;
             var ui = MainMenuUIContext.instance;
@@ -308,7 +308,7 @@ namespace MrAsghar2.Tests
             Assert.Equal((5000, "32"), (props.GetItValue("coin"), ui.mainMenuHUDManager.playerLevelText.text));
             Assert.True(save.TryLoadCharacterAbility(CharacterModel.Hooshangi, out CharacterAbilities saved));
             Assert.Equal((32, 1f, 3f, 2f), (saved.level, saved.extraAttackPower, saved.extraMoveSpeed, saved.extraLuckChance));
-            Assert.Equal(new[] { 0, 0, 0 }, new[] { "Apple", "MilkShake", "Donut" }.Select(n => save.LoadProperty(n, -1)));
+            Assert.Equal(new[] { 0, 0, 1, 0 }, new[] { "Apple", "MilkShake", "Cola", "Donut" }.Select(n => save.LoadProperty(n, -1)));   // the first drink listed, as tapped
 
             Tap(menu.appearanceMenuBtn);
             StubHost.Frame();
