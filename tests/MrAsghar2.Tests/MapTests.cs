@@ -1,11 +1,16 @@
 // Job 8: the legacy map (a map scene as the game loads it, with its spots, road graph, car and
 // zombie spot), its guys' chatter held by the dialog flag, and the mission chain of
 // MissionControllerV2 from the mission data in Resources.
+using System.Collections.Generic;
 using System.Reflection;
+using MrAsghar2.Missions;
 using MrAsghar2.MissionsVersion2;
+using MrAsghar2.UI;
 using Sky.Audio;
+using Sky.Indicator;
 using Sky.NodeNav;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -70,6 +75,24 @@ namespace MrAsghar2.Tests
             map.beginSpot = a;
             map.endSpot = c;
             map.mapSpots.AddRange(new[] { a, b, c, e });
+
+            // The missions at A and C (C's needs 3 energy, its level is build index 9), their
+            // confirm panel and the HUD under the map's canvas.
+            MapMission Mission(MapSpot spot, int energy)
+            {
+                var mission = Lay(spot.gameObject.AddComponent<MapMission>());
+                (mission.myMapSpot, mission.unlocked, mission.necessaryEnergy, mission.missionSceneNum) = (spot, true, energy, 9);
+                return mission;
+            }
+            root.AddComponent<IndicatorsController>();
+            var missions = root.AddComponent<MapMissionController>();
+            missions.missions.AddRange(new[] { Mission(a, 2), Mission(c, 3) });
+            missions.unlockExitMapRequirMissions = new[] { 1 };
+            var canvas = Make("Canvas", root.transform, 0f, 0f);
+            Lay(canvas.AddComponent<ConfirmMissionPanelController>());
+            Lay(canvas.AddComponent<MainMenuHUDManager>());
+            Lay(canvas.AddComponent<ChipUIManager>());
+            missions.mainMenuUIContext = canvas.AddComponent<MainMenuUIContext>();
             root.SetActive(true);
         }
 
@@ -84,6 +107,9 @@ namespace MrAsghar2.Tests
             Transform car = map.car;
             Vector3 target = map.endSpot.transform.position;
             Assert.Equal(map.beginSpot.transform.position, car.position);
+            ConfirmMissionPanelController panel = MainMenuUIContext.instance.confirmMissionPanelController;
+            Tap(MapMissionController.instance.missions[0].startButton);   // A's mission panel, closed again
+            Tap(panel.closeButton);
 
             Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = Camera.main.WorldToScreenPoint(target) });
             StubHost.Frame();
@@ -103,6 +129,15 @@ namespace MrAsghar2.Tests
             int health = 0, level = 0;
             Assert.True(context.saveLoadService.TryLoadCarStatus(peykan.myType, ref health, ref level));
             Assert.Equal(90, health);
+
+            // Reaching C opened its mission's panel: one Play takes its energy once and loads its level once.
+            var loaded = new List<string>();
+            SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+            Assert.Equal("3", panel.playButtonEnergyText.text);
+            Tap(panel.playButton);
+            StubHost.Run(2f);
+            Assert.Equal(6, context.playerPropertyService.GetItValue("energy"));
+            Assert.Equal(new[] { "sce_level_09" }, loaded);
 
             // Back on the map from the title screen, as FirstMenuController.StartGame loads it.
             context.sceneManagerService.LoadSceneSingle("sce_MainMenu");

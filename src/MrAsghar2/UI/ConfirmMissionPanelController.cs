@@ -27,6 +27,7 @@ namespace MrAsghar2.UI
         public void SetPanel(UnityEngine.Events.UnityAction playButtonAction, string energy, string missionName,
             string coinAmount, string chancePackCount, string fuelAmount)
         {
+            playButton.onClick.RemoveAllListeners();
             playButton.onClick.AddListener(playButtonAction);
             playButtonEnergyText.text = energy;
             missionNameText.text = missionName;
