@@ -1,11 +1,15 @@
 // Jobs 5 and 6: the drive to the next mission in sce_Minigame with sce_NewGameMap loaded beside it,
-// as the title screen loads them; and the rules the drive rests on. The scene builders lay out what
-// the two scenes hold and wire the Inspector's listeners; the test taps as a player would.
+// as the title screen loads them, and the dialog chain a reached mission plays before its level (job
+// 17); and the rules the drive rests on. The scene builders lay out what the two scenes hold and
+// wire the Inspector's listeners; the test taps as a player would.
 using System;
+using System.Threading;
 using Minigame;
 using MrAsghar2.UI;
+using Sky.Audio;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -58,6 +62,22 @@ namespace MrAsghar2.Tests
             Assert.Equal("7/20", hud.energyText.text);
             Assert.True(StubHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "sce_level_09", 5f));
             Assert.Equal(7, props.GetItValue("energy"));
+            Assert.Empty(StubHost.exceptions);
+        }
+
+        [Fact]
+        public void TheSecondMissionReachedPlaysItsDialogChainBeforeItsLevel()
+        {
+            var earlier = new SaveLoadService();
+            earlier.SaveCurrentMissionNum(1);                  // the first mission won, the drive to the second done
+            earlier.SaveCurrentMissionCoveredDistance(1f);
+            LoadDrive(3);
+            Tap(play.button);
+            Tap(confirm.playButton);
+            Assert.Equal(7, props.GetItValue("energy"));
+            Assert.Same(MapStoryDialogManager.instance.chainDialogs[2].dialogs[0], AudioContext2D.Instance.dialogSource.clip);
+            Thread.Sleep(300);                                  // the chain times its clip on the wall clock
+            Assert.True(StubHost.RunUntil(() => SceneManager.GetActiveScene().name == "sce_level_10", 3f));
             Assert.Empty(StubHost.exceptions);
         }
 
@@ -409,6 +429,9 @@ namespace MrAsghar2.Tests
             {
                 (a.fuelBuyButton, a.mapCanvasObjects, a.fuelUIObject) = (fuelMenu.openBtn, new[] { Node("map buttons", ui) }, hud.fuelText.transform.parent.gameObject);
             });
+            var dialogs = Part<MapStoryDialogManager>("story dialogs", ui);
+            for (int chain = 0; chain < 3; chain++)
+                dialogs.chainDialogs.Add(new DialogChain { dialogs = new[] { new AudioClip { name = "chain " + chain, length = 0.1f } } });
             Wired<MainMenuUIContext>("UI context", ui, c =>
             {
                 (c.mainMenuHUDManager, c.chipUIManager, c.confirmMissionPanelControllerV2) = (hud, chips, confirm);

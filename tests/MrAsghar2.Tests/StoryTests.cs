@@ -387,9 +387,7 @@ namespace MrAsghar2.Tests
         public void WonMissionBackOnTheMapPlaysItsAfterDialogAndTheUpgradeTutorialUpgradesTheCharacter()
         {
             StartLevel(withOpening: true);
-            var mission = ctx.gameService.missionControllerV2.currentMission;
-            (mission.haveAfterDialog, mission.afterDialogIndex) = (true, 1);   // the first mission's dialog after it
-            ctx.sceneManagerService.LoadSceneSingle(mission.sceneNum);
+            ctx.sceneManagerService.LoadSceneSingle(ctx.gameService.missionControllerV2.currentMission.sceneNum);
             Assert.True(Run(() => opening != null && opening.director.state == PlayState.Playing));
             Assert.True(LevelController.gameIsPause && opening.storyCamera.activeSelf);
             Assert.True(Run(() => LevelController.gameStarted && playerAnim.triggers.Contains("Sit")));
