@@ -521,7 +521,7 @@ namespace MrAsghar2
             {
                 asgharContext.playerPropertyService.AddItValue(pName, count);
 
-                if (asgharContext.playerPropertyService.GetItValue(pName, 0) >= productsSettings.chipMaxCount)
+                if (asgharContext.playerPropertyService.GetItValue(pName, 0) > productsSettings.chipMaxCount)
                 {
                     asgharContext.playerPropertyService.SetItValue(pName, productsSettings.chipMaxCount);
                     productProducer.StopProducingProduct(productsSettings.chipProductName);
