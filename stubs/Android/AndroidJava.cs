@@ -11,8 +11,8 @@ namespace UnityEngine
 {
     public static class AndroidStore
     {
-        // Test-only: only code under tests/ may set this.
-        public static bool paid;
+        // Test-only: internal, seen by the test project alone (InternalsVisibleTo in Stubs.csproj).
+        internal static bool paid;
         // The object the store's answers are sent to.
         public static string receiver = "AndroidBridge";
     }
