@@ -1,10 +1,8 @@
 /*
  * Keeps the windows and modals of a UiManagerSetting by their types. ChangeWindow shows the given
- * window and hides the others; ShowModal and HideModal show and hide one modal. A sample manager
- * hands itself to the window and modal buttons inside its views.
+ * window and hides the others; ShowModal and HideModal show and hide one modal.
  */
 using System.Collections.Generic;
-using System.Linq;
 
 namespace OpenUi
 {
@@ -24,19 +22,6 @@ namespace OpenUi
             {
                 Modal<TModal> modal = (Modal<TModal>)view;
                 modals[modal.modalType] = modal;
-            }
-            // The sample's window and modal buttons inside these views act on this manager.
-            UiManager<SampleWindowType, SampleModalType> sample = this as UiManager<SampleWindowType, SampleModalType>;
-            if (sample == null)
-                return;
-            foreach (ViewBase view in setting.windows.Concat(setting.modals))
-            {
-                foreach (ChangeWindowButton button in view.GetComponentsInChildren<ChangeWindowButton>(true))
-                    button.uiManager = sample;
-                foreach (ShowModalButton button in view.GetComponentsInChildren<ShowModalButton>(true))
-                    button.uiManager = sample;
-                foreach (Button.HideModalButton button in view.GetComponentsInChildren<Button.HideModalButton>(true))
-                    button.uiManager = sample;
             }
         }
 
