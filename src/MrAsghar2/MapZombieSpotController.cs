@@ -1,5 +1,7 @@
-// A spot on a map road where zombies wait. The car that runs into it while they live
-// kills them and takes DamageAmount; ZombieSpotsManager remembers the spot as dead.
+/*
+ * A spot on a map road where zombies wait. The car that runs into it while they live
+ * kills them and takes DamageAmount; ZombieSpotsManager remembers the spot as dead.
+ */
 using UnityEngine;
 
 namespace MrAsghar2

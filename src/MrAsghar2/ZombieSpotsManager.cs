@@ -1,5 +1,7 @@
-// The map's zombie spots, by their index in the list. The saved trail ("0,3,...") holds the
-// indices of the spots whose zombies are dead; a spot cleared by the car is added and saved.
+/*
+ * The map's zombie spots, by their index in the list. The saved trail ("0,3,...") holds the
+ * indices of the spots whose zombies are dead; a spot cleared by the car is added and saved.
+ */
 using OpenFramework;
 using System.Collections.Generic;
 

@@ -1,4 +1,6 @@
-// Points an off-screen indicator (a copy of the prefab, under the canvas) at each target added.
+/*
+ * Points an off-screen indicator (a copy of the prefab, under the canvas) at each target added.
+ */
 using System.Collections.Generic;
 using UnityEngine;
 

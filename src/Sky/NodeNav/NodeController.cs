@@ -1,5 +1,7 @@
-// A node of the map's road graph. The nodes it is joined to are set in the Inspector;
-// a link counts both ways (NodeNavManager also follows the nodes that list this one).
+/*
+ * A node of the map's road graph. The nodes it is joined to are set in the Inspector;
+ * a link counts both ways (NodeNavManager also follows the nodes that list this one).
+ */
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,7 @@
-// Finds the shortest path between two nodes of the road graph and moves an object along it,
-// a little each frame, calling back when it reaches the last node.
+/*
+ * Finds the shortest path between two nodes of the road graph and moves an object along it,
+ * a little each frame, calling back when it reaches the last node.
+ */
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,7 +20,7 @@ namespace Sky.NodeNav
         bool moving;
         bool paused;
 
-        /// Shortest path by distance, from and to included; null when the nodes are not joined.
+        /// <summary>Shortest path by distance, from and to included; null when the nodes are not joined.</summary>
         public List<NodeController> FindPath(NodeController from, NodeController to)
         {
             NodeController[] allNodes = FindObjectsOfType<NodeController>();
@@ -96,7 +98,7 @@ namespace Sky.NodeNav
                 return;
 
             float step = speed * Time.deltaTime;
-            for (;;)
+            while (true)
             {
                 Vector3 target = path[nextNodeIndex].transform.position;
                 float distance = Vector3.Distance(navObject.position, target);
