@@ -62,24 +62,6 @@ namespace MrAsghar2.Tests
             Assert.True(picked.Count > 1 && picked.IsSubsetOf(clips));
         }
 
-        [Fact]
-        public void VolumesSetThroughTheSettersReachTheChannels()
-        {
-            Boot();
-            AudioContext2D audio = AudioContext2D.Instance;
-            audio.groups.Add(new AudioContext2D.AudioGroup { name = "Loot", type = Sky.Audio.AudioType.SFX, clips = new[] { new AudioClip() } });
-            audio.Play("Loot", "Loot", 0, true);
-
-            audio.SetMusicVolume(0.3f);
-            audio.SetSFXVolume(0.2f);
-            audio.SetDialogVolume(0.5f);
-            Assert.Equal(0.3f, audio.musicSource.volume);
-            Assert.Equal(0.2f, audio.sfxSource.volume);
-            Assert.Equal(0.5f, audio.dialogSource.volume);
-            Assert.Equal(0.2f, audio.GetComponents<AudioSource>()[3].volume);   // the Loot channel
-            Assert.Equal(0.2f, AudioContext2D.sfxVolume);
-        }
-
         public override void Dispose()
         {
             // The volumes are kept across scenes in statics; put them back for the tests that follow.

@@ -1,10 +1,8 @@
 // Job 1: the boot as the start does it; job 22: the helpers that rest on the engine's maths.
 using System.Collections.Generic;
 using Sky.CameraControll;
-using Sky.Indicator;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace MrAsghar2.Tests
@@ -72,30 +70,6 @@ namespace MrAsghar2.Tests
             float halfW = cam.orthographicSize * cam.aspect;
             Assert.Equal(20 - halfW, camObject.transform.position.x, 2);
             Assert.Equal(2f, camObject.transform.position.z, 2);
-        }
-
-        [Fact]
-        public void OffScreenIndicatorHidesItsArrowWhileTheTargetIsOnScreen()
-        {
-            var cam = new GameObject("Camera").AddComponent<Camera>();
-            cam.transform.position = new Vector3(0, 0, -10);
-            var canvas = new GameObject("Canvas").AddComponent<Canvas>();
-            var target = new GameObject("Spot").transform;
-            var arrow = new GameObject("Arrow").AddComponent<Image>();
-            arrow.transform.SetParent(canvas.transform);
-            var indicator = arrow.gameObject.AddComponent<OffScreenIndicator>();
-            indicator.StartIndicating(target, cam, canvas, new Vector2(25, 25), new Vector2(50, 50));
-            StubHost.Frame();
-            Assert.False(arrow.enabled);
-
-            target.position = new Vector3(40, 3, 0);
-            StubHost.Frame();
-            Assert.True(arrow.enabled);
-            Assert.True(arrow.transform.position.x > Screen.width / 2f);
-
-            target.position = Vector3.zero;
-            StubHost.Frame();
-            Assert.False(arrow.enabled);
         }
     }
 }

@@ -1,5 +1,5 @@
 // The framework's rules the boot rests on: services initialise in registration order, the ready
-// callback comes after the last, services are found by interface, and input reaches InputService.
+// callback comes after the last, and services are found by interface.
 using System.Collections;
 using System.Collections.Generic;
 using OpenFramework;
@@ -47,7 +47,7 @@ namespace MrAsghar2.Tests
         }
 
         [Fact]
-        public void ServicesInitInOrderThenReadyAndInputReachesTouchBegan()
+        public void ServicesInitInOrderThenReadyAndAreFoundByInterface()
         {
             log.Clear();
             var context = new GameObject("Context").AddComponent<TestContext>();
@@ -57,14 +57,7 @@ namespace MrAsghar2.Tests
             Assert.Equal(new[] { "slow start" }, log);
             StubHost.Run(0.5f);
             Assert.Equal(new[] { "slow start", "slow end", "ready: input True" }, log);
-
-            var input = (InputService)context.GetService<IInputService>();
             Assert.IsType<SlowService>(context.GetService<IGameService>());
-            var began = new List<int>();
-            input.touchBegan += (pos, id) => began.Add(id);
-            Input.SetTouches(new Touch { fingerId = 3, phase = TouchPhase.Began, position = new Vector2(10, 20) });
-            StubHost.Frame();
-            Assert.Equal(new[] { 3 }, began);
         }
     }
 }

@@ -4,8 +4,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Minigame;
 using MrAsghar2;
 using MrAsghar2.GamePlay;
+using MrAsghar2.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Playables;
@@ -24,7 +26,7 @@ namespace MrAsghar2.Tests
         {
             saveFolder = Path.Combine(Path.GetTempPath(), "mrasghar2-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(saveFolder);
-            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", saveFolder);
+            System.Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", saveFolder);
             StubHost.Reset();
         }
 
@@ -64,6 +66,78 @@ namespace MrAsghar2.Tests
             }
             return c;
         }
+
+        /// <summary>A new object under the parent.</summary>
+        protected static GameObject Go(string name, Transform parent, bool active = true) { return Make<Transform>(name, parent, active).gameObject; }
+
+        /// <summary>Reads a private field, as the engine fills it.</summary>
+        protected static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
+
+        /// <summary>Sets a private field, as the Inspector would.</summary>
+        protected static void SetField(object o, string name, object value) { o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value); }
+
+        /// <summary>sce_Minigame: the drive's controller with what its Start and Update reach, its play
+        /// button, car prefabs and environment; the dashboard widgets wait hidden.</summary>
+        protected static void DriveScene()
+        {
+            Transform root = Go("Minigame", null, false).transform;
+            var sc = Make<SceneController>("SceneController", root);
+            sc.startTheCarButtonGameObject = Lay(Make<PlayButtonController>("PlayButton", root)).gameObject;
+            (sc.healthBar, sc.quoteBox, sc.tutorialWindow) = (Lay(Make<HealthBar>("HealthBar", root)), Lay(Make<QuoteBox>("QuoteBox", root)), Lay(Make<TutorialWindow>("TutorialWindow", root)));
+            Transform widgets = Go("Widgets", root, false).transform;
+            (sc.rpmMeter, sc.thermometer, sc.brakePedal) = (Make<RPMMeter>("RPM", widgets), Make<Thermometer>("Thermometer", widgets), Make<BrakePedal>("Pedal", widgets));
+            sc.rpmMeter.gameObject.AddComponent<Button>();
+            sc.carPrefabs = Enum.GetNames(typeof(CarType)).Select(n => { var car = Make<CarManager>(n, root, false); car.myTransform = car.transform; return car.gameObject; }).ToArray();
+            Lay(sc);
+            var env = Make<Minigame.Environment>("Environment", root);
+            env.cameraInfo = Make<CameraInfo>("Camera", root);
+            (env.cameraInfo.cam, env.cameraInfo.cameraTransform) = (env.cameraInfo.gameObject.AddComponent<Camera>(), env.cameraInfo.transform);
+            env.zombiesPack = Lay(Make<ZombiesPack>("Zombies", root, false));
+            env.zombiesPack.myGameObject = env.zombiesPack.gameObject;
+            root.gameObject.SetActive(true);
+        }
+
+        #region A level scene
+        protected LevelController level;
+        protected Animator playerAnim;
+        protected PlayerAnimatorEventConector playerEvents;
+        protected EventTrigger actionButton;
+        protected GameOverUIController2 gameOver;
+
+        /// <summary>The current mission's level, not yet active: HUD, action button, power-up and
+        /// game-over panels, the player behind his cover at x 0. The caller lays the rest and activates the root.</summary>
+        protected Transform LevelScene()
+        {
+            Transform root = Go("Level", null, false).transform;
+            level = Lay(Make<LevelController>("LevelController", root));
+            level.hudController = Lay(Make<LevelHUDController>("HUD", root));
+            Make<Image>("ActionIcon", root).gameObject.tag = "ActionImageIcon";
+            level.powerUpUI = Lay(Make<PowerUpUIController>("PowerUps", root));
+            gameOver = Lay(Make<GameOverUIController2>("GameOver", root));
+            (gameOver.successEndTitle, gameOver.failEndTitle) = ("won", "lost");
+            Make<Button>("Map", gameOver.gameOverPanel.transform).gameObject.tag = "MapButton";
+            Make<Button>("Retry", gameOver.gameOverPanel.transform).gameObject.tag = "RetryButton";
+            actionButton = Make<EventTrigger>("ActionButton", root);
+            actionButton.triggers.AddRange(new[] { new EventTrigger.Entry(), new EventTrigger.Entry() });
+            actionButton.gameObject.AddComponent<ActionButtonsSyncer>();
+            level.player = Lay(Make<PlayerController>("Player", root));
+            level.player.startPos = new Vector3(-4f, 0f, 0f);
+            playerAnim = Field<Animator>(level.player, "anim");
+            playerEvents = playerAnim.gameObject.AddComponent<PlayerAnimatorEventConector>();
+            return root;
+        }
+
+        /// <summary>Holds the action button: the player stands up out of his cover and walks, until the condition.</summary>
+        protected void Hold(Func<bool> until)
+        {
+            playerAnim.currentStateTag = "HidingIdle";
+            actionButton.OnPointerDown(new PointerEventData(EventSystem.current));
+            playerAnim.currentStateTag = "Walking";
+            ScriptableObject.CreateInstance<ReachWalkingState>().OnStateEnter(playerAnim, default, 0);
+            playerEvents.SetUnHiding();
+            Assert.True(StubHost.RunUntil(until, 10f));
+        }
+        #endregion
 
         /// <summary>A level spot of the given kind at x, tagged as the level's spots are.</summary>
         protected static LevelSpot Spot(Transform parent, SpotType type, float x)

@@ -1,7 +1,6 @@
 // Job 22, the camera and screen helpers as a scene holds them: the map camera's pan and bounds,
 // the rotator, the off-screen indicators, the credits auto-scroll, the horizontal mover, the minigame
 // camera's shake and height move, and the road tiles.
-using System.Reflection;
 using Sky.CameraControll;
 using Sky.Indicator;
 using Sky.RotatorTool;
@@ -199,7 +198,7 @@ namespace MrAsghar2.Tests
             var road = ScriptableObject.CreateInstance<RoadTile>();
             var sprites = new Sprite[15];
             for (int i = 0; i < 15; i++) sprites[i] = new Sprite { name = "road" + i };
-            typeof(RoadTile).GetField("roadSprites", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(road, sprites);
+            SetField(road, "roadSprites", sprites);
             var map = new ITilemap();
             foreach (var (x, y) in new[] { (0, 0), (-1, 0), (1, 0), (0, 1), (5, 5), (1, 1) }) map.SetTile(new Vector3Int(x, y, 0), road);
             map.SetTile(new Vector3Int(0, -1, 0), new Tile());

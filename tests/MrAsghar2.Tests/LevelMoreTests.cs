@@ -1,10 +1,9 @@
 // Job 7's other paths (pause menu, game over then retry or back to the map, the next area, the
 // shotgun's recharge), job 17's story levels that end on StoryEvents_3/4 and job 18's off-screen
-// pointer. The level scene is laid out as in StoryTests and loaded as the game loads the current
+// pointer. The level scene is GameTest's LevelScene, loaded as the game loads the current
 // mission's scene.
 using System;
 using System.Linq;
-using System.Reflection;
 using MrAsghar2.GamePlay;
 using MrAsghar2.UI;
 using UnityEngine;
@@ -19,44 +18,16 @@ namespace MrAsghar2.Tests
     public class LevelMoreTests : GameTest
     {
         MrAsgharContext ctx;
-        LevelController level;
-        Animator playerAnim;
-        PlayerAnimatorEventConector playerEvents;
-        EventTrigger actionButton;
-        GameOverUIController2 gameOver;
         LevelPauseMenuController pause;
         StoryLevelsController stories;
-
-        static GameObject Go(string name, Transform parent, bool active = true)
-        {
-            var go = new GameObject(name);
-            go.SetActive(active);
-            go.transform.SetParent(parent);
-            return go;
-        }
 
         // The level: HUD, action button, power-up, pause and game-over panels, the player behind his
         // cover at x 0; what else the scene holds is laid by the caller.
         void Build(Action<Transform> content)
         {
-            Transform root = Go("Level", null, false).transform;
-            level = Lay(Make<LevelController>("LevelController", root));
-            level.hudController = Lay(Make<LevelHUDController>("HUD", root));
-            Make<Image>("ActionIcon", root).gameObject.tag = "ActionImageIcon";
-            level.powerUpUI = Lay(Make<PowerUpUIController>("PowerUps", root));
+            Transform root = LevelScene();
             level.pauseMenuController = pause = Lay(Make<LevelPauseMenuController>("Pause", root));
-            gameOver = Lay(Make<GameOverUIController2>("GameOver", root));
-            (gameOver.successEndTitle, gameOver.failEndTitle) = ("won", "lost");
-            Make<Button>("Map", gameOver.gameOverPanel.transform).gameObject.tag = "MapButton";
-            Make<Button>("Retry", gameOver.gameOverPanel.transform).gameObject.tag = "RetryButton";
-            actionButton = Make<EventTrigger>("ActionButton", root);
-            actionButton.triggers.AddRange(new[] { new EventTrigger.Entry(), new EventTrigger.Entry() });
-            actionButton.gameObject.AddComponent<ActionButtonsSyncer>();
-            level.player = Lay(Make<PlayerController>("Player", root));
-            level.player.startPos = new Vector3(-4f, 0f, 0f);
             level.player.shotgunManager = Lay(Make<ShotgunManager>("Shotgun", level.player.transform));
-            playerAnim = (Animator)typeof(PlayerController).GetField("anim", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level.player);
-            playerEvents = playerAnim.gameObject.AddComponent<PlayerAnimatorEventConector>();
             content(root);
             root.gameObject.SetActive(true);
         }
@@ -71,17 +42,6 @@ namespace MrAsghar2.Tests
             Assert.True(StubHost.RunUntil(() => level != null && level.powerUpUI.powerUpPanel.activeSelf));
             level.powerUpUI.ClosePanel();
             Assert.True(StubHost.RunUntil(() => playerAnim.triggers.Contains("Sit")));
-        }
-
-        /// <summary>Holds the action button: the player stands up out of his cover and walks, until the condition.</summary>
-        void Hold(Func<bool> until)
-        {
-            playerAnim.currentStateTag = "HidingIdle";
-            actionButton.OnPointerDown(new PointerEventData(EventSystem.current));
-            playerAnim.currentStateTag = "Walking";
-            ScriptableObject.CreateInstance<ReachWalkingState>().OnStateEnter(playerAnim, default, 0);
-            playerEvents.SetUnHiding();
-            Assert.True(StubHost.RunUntil(until, 10f));
         }
 
         [Theory]

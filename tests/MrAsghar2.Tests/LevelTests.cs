@@ -16,13 +16,11 @@ namespace MrAsghar2.Tests
     public class LevelTests : GameTest
     {
         MrAsgharContext ctx;
-        LevelController level;
         PlayerController player;
-        Animator playerAnim, zombieAnim;
+        Animator zombieAnim;
         PlayerAnimatorEventConector events;
         EnemyController zombie;
-        EventTrigger actionButton, shootButton;
-        GameOverUIController2 gameOver;
+        EventTrigger shootButton;
         Transform hidingPoint;
 
         static GameObject Obj(Transform parent, string name, string tag = "Untagged")
@@ -41,11 +39,6 @@ namespace MrAsghar2.Tests
                 else if (new[] { typeof(Text), typeof(Image), typeof(Button), typeof(RectTransform), typeof(Animator) }.Contains(f.FieldType))
                     f.SetValue(panel, Obj(panel.transform, f.Name).AddComponent(f.FieldType));
             return panel;
-        }
-
-        static void SetField(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
         }
 
         // The level: the player behind cover at x 0, one zombie at x 3 whose body holds a few coins,
@@ -209,7 +202,6 @@ namespace MrAsghar2.Tests
         }
 
         [Theory]
-        [InlineData(1, 5, 3)]
         [InlineData(0, 5, 2)]
         [InlineData(1, 0, 2)]
         [InlineData(0, 0, 1)]

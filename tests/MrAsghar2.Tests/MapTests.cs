@@ -2,7 +2,6 @@
 // zombie spot), its guys' chatter held by the dialog flag, and the mission chain of
 // MissionControllerV2 from the mission data in Resources.
 using System.Collections.Generic;
-using System.Reflection;
 using MrAsghar2.Missions;
 using MrAsghar2.MissionsVersion2;
 using MrAsghar2.UI;
@@ -55,8 +54,7 @@ namespace MrAsghar2.Tests
 
             var car = Make("Car", root.transform, 0f, 0f, "PlayerCar");
             car.AddComponent<BoxCollider>();
-            typeof(CarUIController).GetField("foreHealthImage", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(car.AddComponent<CarUIController>(), Make("HealthBar", car.transform, 0f, 0f).AddComponent<Image>());
+            SetField(car.AddComponent<CarUIController>(), "foreHealthImage", Make("HealthBar", car.transform, 0f, 0f).AddComponent<Image>());
             var cars = root.AddComponent<CarsManager>();
             cars.carParent = car.transform;
             cars.carController = car.AddComponent<PlayerCarController>();

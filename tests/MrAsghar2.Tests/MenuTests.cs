@@ -3,7 +3,6 @@
 // The builders lay out what sce_MainMenu, sce_Minigame and sce_NewGameMap hold and wire the
 // Inspector's listeners; the scenes load as the game loads them; the test taps as a player would.
 using System.Linq;
-using System.Reflection;
 using System.Collections.Generic;
 using Minigame;
 using MrAsghar2.CarShop;
@@ -61,37 +60,6 @@ namespace MrAsghar2.Tests
             menu.buttons = new[] { play, phone };
             canvas.gameObject.SetActive(true);
             return menu;
-        }
-
-        // sce_Minigame: the drive's controller with the car prefabs, health bar, play button and
-        // environment its Start and the car shop reach; the dashboard widgets wait hidden.
-        static void DriveScene()
-        {
-            var root = Make<Transform>("Minigame", null, false);
-            var scene = Lay(Make<SceneController>("SceneController", root));
-            scene.healthBar = Lay(Make<HealthBar>("HealthBar", root));
-            scene.quoteBox = Lay(Make<QuoteBox>("QuoteBox", root));
-            scene.tutorialWindow = Lay(Make<TutorialWindow>("TutorialWindow", root));
-            var widgets = Make<Transform>("Widgets", root, false);
-            scene.rpmMeter = Make<RPMMeter>("RPM", widgets);
-            scene.rpmMeter.gameObject.AddComponent<Button>();
-            scene.thermometer = Make<Thermometer>("Thermometer", widgets);
-            scene.brakePedal = Make<BrakePedal>("Pedal", widgets);
-            scene.carPrefabs = System.Enum.GetNames(typeof(CarType)).Select(n =>
-            {
-                var car = Make<CarManager>(n, root, false);
-                car.myTransform = car.transform;
-                return car.gameObject;
-            }).ToArray();
-            Lay(Make<PlayButtonController>("PlayButton", root));
-            var env = Make<Environment>("Environment", root);
-            env.cameraInfo = Make<CameraInfo>("Camera", root);
-            env.cameraInfo.cam = env.cameraInfo.gameObject.AddComponent<Camera>();
-            env.cameraInfo.cameraTransform = env.cameraInfo.transform;
-            env.zombiesPack = Make<ZombiesPack>("Zombies", root, false);
-            env.zombiesPack.myGameObject = env.zombiesPack.gameObject;
-            Lay(env.zombiesPack);
-            root.gameObject.SetActive(true);
         }
 
         // sce_NewGameMap: the map's canvas under MainMenuUIContext: HUD, chip counter, message box,

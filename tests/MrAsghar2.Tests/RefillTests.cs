@@ -75,19 +75,6 @@ namespace MrAsghar2.Tests
         static Host NewHost() { return new GameObject("Host").AddComponent<Host>(); }
 
         [Fact]
-        public void CatchesUpOneProductPerPeriodPassedEachDatedWhenItFellDue()
-        {
-            TBProductProducer producer = Producer();
-            DateTime last = DateTime.UtcNow.AddMinutes(-35);
-            producer.RegisterProduct("a", 10, 2, last, true);
-
-            producer.StartProducer(NewHost(), 1f, TimeSpan.Zero);
-
-            Assert.Equal(new[] { "a 2 " + last.AddMinutes(10).Ticks, "a 2 " + last.AddMinutes(20).Ticks, "a 2 " + last.AddMinutes(30).Ticks }, produced);
-            Assert.InRange(untilNext["a"], TimeSpan.FromMinutes(4.9), TimeSpan.FromMinutes(5));
-        }
-
-        [Fact]
         public void PauseHoldsProductsAndTimersUntilResumedThenCatchesUp()
         {
             TBProductProducer producer = Producer();

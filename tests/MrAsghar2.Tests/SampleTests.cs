@@ -4,7 +4,6 @@ using System.Linq;
 using OpenUi;
 using OpenUi.Transition;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using AudioType = OpenAudio.AudioType;
 
@@ -12,11 +11,6 @@ namespace MrAsghar2.Tests
 {
     public class SampleTests : GameTest
     {
-        static void Tap(Component c)
-        {
-            c.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new PointerEventData(EventSystem.current));
-        }
-
         // A view with a button of the given kind under it (the Button first, as ODButton needs it).
         static T Child<T>(Component view) where T : ODButton
         {
@@ -43,15 +37,15 @@ namespace MrAsghar2.Tests
             manager.ChangeWindow(SampleWindowType.ShopMenu);
             Assert.True(shop.gameObject.activeSelf);
             Assert.False(main.gameObject.activeSelf);
-            Tap(toMain);
+            Tap(toMain.GetComponent<UnityEngine.UI.Button>());
             Assert.True(main.gameObject.activeSelf);
             Assert.False(shop.gameObject.activeSelf);
 
-            Tap(showModal);
+            Tap(showModal.GetComponent<UnityEngine.UI.Button>());
             Assert.True(modal.gameObject.activeSelf);
             StubHost.Run(0.5f);
             Assert.Equal(Vector3.one, modal.transform.localScale);
-            Tap(close);
+            Tap(close.GetComponent<UnityEngine.UI.Button>());
             StubHost.Frame();
             Assert.True(modal.gameObject.activeSelf);
             StubHost.Run(0.5f);

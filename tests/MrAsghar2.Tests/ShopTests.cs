@@ -3,7 +3,6 @@
 // them on the way back to the map. The builder lays out what the two scenes hold and wires the
 // Inspector's listeners (the ad zones' events); the test taps as a player would.
 using System.Linq;
-using System.Reflection;
 using Minigame;
 using MrAsghar2.BlackMarket;
 using MrAsghar2.SpriteItem;
@@ -54,29 +53,6 @@ namespace MrAsghar2.Tests
             context.sceneManagerService.LoadSceneAdditive("sce_NewGameMap");
             StubHost.Run(1f);
             ui = MainMenuUIContext.instance;
-        }
-
-        // sce_Minigame: the drive's controller with its car prefabs, widgets and environment, and the play button.
-        void DriveScene()
-        {
-            var root = Make<Transform>("Minigame", null, false);
-            var scene = Lay(Make<SceneController>("SceneController", root));
-            (scene.healthBar, scene.quoteBox, scene.tutorialWindow) = (Lay(Make<HealthBar>("HealthBar", root)), Lay(Make<QuoteBox>("QuoteBox", root)), Lay(Make<TutorialWindow>("Tutorial", root)));
-            (scene.rpmMeter, scene.thermometer, scene.brakePedal) = (Make<RPMMeter>("RPM", root, false), Make<Thermometer>("Thermometer", root, false), Make<BrakePedal>("Pedal", root, false));
-            scene.rpmMeter.gameObject.AddComponent<Button>();
-            scene.carPrefabs = System.Enum.GetNames(typeof(CarType)).Select(n =>
-            {
-                var car = Make<CarManager>(n, root, false);
-                car.myTransform = car.transform;
-                return car.gameObject;
-            }).ToArray();
-            Lay(Make<PlayButtonController>("PlayButton", root));
-            var env = Make<Minigame.Environment>("Environment", root);
-            env.cameraInfo = Make<CameraInfo>("Camera", root);
-            (env.cameraInfo.cam, env.cameraInfo.cameraTransform) = (env.cameraInfo.gameObject.AddComponent<Camera>(), env.cameraInfo.transform);
-            env.zombiesPack = Lay(Make<ZombiesPack>("Zombies", root, false));
-            env.zombiesPack.myGameObject = env.zombiesPack.gameObject;
-            root.gameObject.SetActive(true);
         }
 
         // sce_NewGameMap: the map's canvas under MainMenuUIContext: HUD, chips, message box, coin shop

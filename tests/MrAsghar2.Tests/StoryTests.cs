@@ -4,7 +4,6 @@
 // the tests play the engine's part (animator states, animation events) and tap as a player would.
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Minigame;
 using MrAsghar2.Cinematic;
@@ -28,15 +27,6 @@ namespace MrAsghar2.Tests
         MrAsgharContext ctx;
 
         #region Helpers
-        static GameObject Go(string name, Transform parent, bool active = true)
-        {
-            var go = new GameObject(name);
-            go.SetActive(active);
-            go.transform.SetParent(parent);
-            return go;
-        }
-
-        static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
         static PlayableAsset Cinematic(double seconds) { var a = ScriptableObject.CreateInstance<PlayableAsset>(); a.length = seconds; return a; }
         static bool Run(Func<bool> until, float max = 20f) { return StubHost.RunUntil(until, max); }
 
@@ -127,27 +117,6 @@ namespace MrAsghar2.Tests
         CharacterMenuController charMenu;
         TutorialPanelController tutPanel;
 
-        // sce_Minigame: the drive's controller with what its Start and Update reach; the dashboard
-        // widgets wait hidden.
-        static void BuildDrive()
-        {
-            Transform root = Go("Minigame", null, false).transform;
-            var sc = Make<SceneController>("SceneController", root);
-            sc.startTheCarButtonGameObject = Lay(Make<PlayButtonController>("PlayButton", root)).gameObject;
-            (sc.healthBar, sc.quoteBox, sc.tutorialWindow) = (Lay(Make<HealthBar>("HealthBar", root)), Lay(Make<QuoteBox>("QuoteBox", root)), Lay(Make<TutorialWindow>("TutorialWindow", root)));
-            Transform widgets = Go("Widgets", root, false).transform;
-            (sc.rpmMeter, sc.thermometer, sc.brakePedal) = (Make<RPMMeter>("RPM", widgets), Make<Thermometer>("Thermometer", widgets), Make<BrakePedal>("Pedal", widgets));
-            sc.rpmMeter.gameObject.AddComponent<Button>();
-            sc.carPrefabs = Enum.GetNames(typeof(CarType)).Select(n => { var car = Make<CarManager>(n, root, false); car.myTransform = car.transform; return car.gameObject; }).ToArray();
-            Lay(sc);
-            var env = Make<Minigame.Environment>("Environment", root);
-            env.cameraInfo = Make<CameraInfo>("Camera", root);
-            (env.cameraInfo.cam, env.cameraInfo.cameraTransform) = (env.cameraInfo.gameObject.AddComponent<Camera>(), env.cameraInfo.transform);
-            env.zombiesPack = Lay(Make<ZombiesPack>("Zombies", root, false));
-            env.zombiesPack.myGameObject = env.zombiesPack.gameObject;
-            root.gameObject.SetActive(true);
-        }
-
         static TutorialStep Step(string text, Button confirm, Button pointAt)
         {
             return new TutorialStep
@@ -203,12 +172,7 @@ namespace MrAsghar2.Tests
         #endregion
 
         #region A story level
-        LevelController level;
-        Animator playerAnim;
-        PlayerAnimatorEventConector playerEvents;
         EnemyController zombie;
-        EventTrigger actionButton;
-        GameOverUIController2 gameOver;
         StoryLevelController_2 opening;
         StoryLevelsController stories;
 
@@ -226,23 +190,8 @@ namespace MrAsghar2.Tests
         // the yard, the level's next part.
         void BuildLevel(bool withOpening)
         {
-            Transform root = Go("Level", null, false).transform;
-            level = Lay(Make<LevelController>("LevelController", root));
+            Transform root = LevelScene();
             level.startWithCinematic = withOpening;
-            level.hudController = Lay(Make<LevelHUDController>("HUD", root));
-            Make<Image>("ActionIcon", root).gameObject.tag = "ActionImageIcon";
-            level.powerUpUI = Lay(Make<PowerUpUIController>("PowerUps", root));
-            gameOver = Lay(Make<GameOverUIController2>("GameOver", root));
-            (gameOver.successEndTitle, gameOver.failEndTitle) = ("won", "lost");
-            Make<Button>("Map", gameOver.gameOverPanel.transform).gameObject.tag = "MapButton";
-            Make<Button>("Retry", gameOver.gameOverPanel.transform).gameObject.tag = "RetryButton";
-            actionButton = Make<EventTrigger>("ActionButton", root);
-            actionButton.triggers.AddRange(new[] { new EventTrigger.Entry(), new EventTrigger.Entry() });
-            actionButton.gameObject.AddComponent<ActionButtonsSyncer>();
-            level.player = Lay(Make<PlayerController>("Player", root));
-            level.player.startPos = new Vector3(-4f, 0f, 0f);
-            playerAnim = Field<Animator>(level.player, "anim");
-            playerEvents = playerAnim.gameObject.AddComponent<PlayerAnimatorEventConector>();
 
             Transform zombiePlace = root;
             StoryEvents_2 events = null;
@@ -277,20 +226,9 @@ namespace MrAsghar2.Tests
         {
             new SaveLoadService().SaveCinematicPassed("dastani_01_completed");
             StubHost.RegisterScene("sce_level_09", () => BuildLevel(withOpening));
-            StubHost.RegisterScene("sce_Minigame", BuildDrive);
+            StubHost.RegisterScene("sce_Minigame", DriveScene);
             StubHost.RegisterScene("sce_NewGameMap", BuildMap);
             ctx = Boot();
-        }
-
-        /// <summary>Holds the action button: the player stands up out of his cover and walks, until the condition.</summary>
-        void Hold(Func<bool> until)
-        {
-            playerAnim.currentStateTag = "HidingIdle";
-            actionButton.OnPointerDown(new PointerEventData(EventSystem.current));
-            playerAnim.currentStateTag = "Walking";
-            ScriptableObject.CreateInstance<ReachWalkingState>().OnStateEnter(playerAnim, default, 0);
-            playerEvents.SetUnHiding();
-            Assert.True(Run(until, 10f));
         }
 
         void Release() { actionButton.OnPointerUp(new PointerEventData(EventSystem.current)); }
@@ -300,7 +238,7 @@ namespace MrAsghar2.Tests
         public void FirstStorySeenOutOfCoverIsGameOverAndRetriedPlaysToItsEndAndTheDrive()
         {
             StubHost.RegisterScene("sce_dastani_01", BuildFirstStory);
-            StubHost.RegisterScene("sce_Minigame", BuildDrive);
+            StubHost.RegisterScene("sce_Minigame", DriveScene);
             StubHost.RegisterScene("sce_NewGameMap", BuildMap);
             ctx = Boot();
             Assert.True(Play(() => story.director.state == PlayState.Playing));

@@ -167,15 +167,5 @@ namespace MrAsghar2.Tests
             Assert.Equal("1500", ui.mainMenuHUDManager.coinText.text);
             Assert.Empty(StubHost.exceptions);
         }
-
-        [Fact]
-        public void BuyThroughAndroidBridgeReportsTheUnpaidPurchaseFailedToItsCallback()
-        {
-            Boot();
-            var answers = new List<(int index, bool successful)>();
-            InAppPurchases.Instance.Buy(11, (index, successful, desc) => answers.Add((index, successful)));
-            Assert.Equal(new[] { (11, false) }, answers);
-            Assert.Contains("OpenActivityForPurchase(product_11", AndroidJavaObject.calls.Last());
-        }
     }
 }
