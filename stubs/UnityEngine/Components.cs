@@ -29,18 +29,14 @@ namespace UnityEngine
     public class Material : Object
     {
         public Color color = Color.white;
-        public Texture mainTexture;
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public void SetTexture(string name, Texture value) { props[name] = value; }
-        public Texture GetTexture(string name) { return props.TryGetValue(name, out var v) ? (Texture)v : null; }
-        public void SetColor(string name, Color value) { props[name] = value; }
         public void SetFloat(string name, float value) { props[name] = value; }
     }
     public class AudioClip : Object
     {
         public float length = 1f;
         public bool loaded = true;
-        public bool LoadAudioData() { loaded = true; return true; }
         public bool UnloadAudioData() { loaded = false; return true; }
     }
     public class TextAsset : Object
@@ -52,17 +48,13 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-        public Material[] materials { get { return new[] { material }; } set { material = value[0]; } }
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
     }
     public class MeshRenderer : Renderer { }
     public class LineRenderer : Renderer { }
@@ -220,14 +212,12 @@ namespace UnityEngine
     }
 
     public enum ForceMode2D { Force, Impulse }
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float angularVelocity, gravityScale = 1f, mass = 1f, drag, angularDrag;
         public bool simulated = true, isKinematic;
-        public RigidbodyType2D bodyType;
         public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
@@ -245,11 +235,8 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-        public Color backgroundColor;
         public float depth;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         public static Camera main
         {
@@ -294,18 +281,16 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string stateName, stateTag;
+        internal string stateTag;
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public bool IsTag(string tag) { return stateTag == tag; }
-        public bool IsName(string name) { return stateName == name; }
     }
 
     /// <summary>Records what the code sets; the host sets the current state as the controller would.</summary>
     public class Animator : Behaviour
     {
         public float speed = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController;
         public readonly List<string> triggers = new List<string>();
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         /// <summary>Stand-in only: the current state's name and tag, as the host sets them.</summary>
@@ -316,16 +301,12 @@ namespace UnityEngine
         public void ResetTrigger(string name) { parameters[name] = false; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
         public void Play(string stateName) { currentStateName = stateName; }
         public void Play(string stateName, int layer) { Play(stateName); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); currentStateNormalizedTime = normalizedTime; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { stateName = currentStateName, stateTag = currentStateTag, normalizedTime = currentStateNormalizedTime, length = 1f };
+            return new AnimatorStateInfo { stateTag = currentStateTag, normalizedTime = currentStateNormalizedTime, length = 1f };
         }
     }
     public class RuntimeAnimatorController : Object { }
@@ -333,8 +314,6 @@ namespace UnityEngine
     public class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public class AudioSource : Behaviour

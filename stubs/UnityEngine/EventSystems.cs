@@ -25,9 +25,9 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position, delta, pressPosition;
-        public int pointerId, clickCount = 1;
-        public GameObject pointerPress, pointerDrag, pointerEnter;
+        public Vector2 position, delta;
+        public int pointerId;
+        public GameObject pointerPress, pointerDrag;
     }
 
     public class EventSystem : Behaviour
@@ -39,7 +39,6 @@ namespace UnityEngine.EventSystems
             set { _current = value; }
         }
         public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
         public bool IsPointerOverGameObject() { return false; }
         public bool IsPointerOverGameObject(int pointerId) { return false; }
     }

@@ -20,7 +20,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) { calls.Add(call); }
         public void RemoveListener(UnityAction call) { calls.Remove(call); }
         public void RemoveAllListeners() { calls.Clear(); }
-        public int GetListenerCount() { return calls.Count; }
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
     public class UnityEvent<T0> : UnityEventBase

@@ -389,16 +389,12 @@ namespace UnityEngine
         internal List<Coroutine> coroutines = new List<Coroutine>();
         internal List<InvokeEntry> invokes = new List<InvokeEntry>();
 
-        public bool useGUILayout { get; set; }
-
         internal void ResetRuntimeState()
         {
             startCalled = false;
             coroutines = new List<Coroutine>();
             invokes = new List<InvokeEntry>();
         }
-
-        public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -427,20 +423,14 @@ namespace UnityEngine
         }
         public void StopAllCoroutines() { foreach (var co in coroutines.ToArray()) StopCoroutine(co); }
 
-        public void Invoke(string methodName, float time) { invokes.Add(new InvokeEntry { method = methodName, time = Time.time + time, repeat = -1f }); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            invokes.Add(new InvokeEntry { method = methodName, time = Time.time + time, repeat = repeatRate });
-        }
+        public void Invoke(string methodName, float time) { invokes.Add(new InvokeEntry { method = methodName, time = Time.time + time }); }
         public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
-        public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
 
         internal class InvokeEntry
         {
             public string method;
-            public float time, repeat;
+            public float time;
         }
     }
 }

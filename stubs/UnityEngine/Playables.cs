@@ -46,8 +46,6 @@ namespace UnityEngine.Playables
             state = PlayState.Playing;
         }
         public void Pause() { _time = time; state = PlayState.Paused; }
-        public void Resume() { Play(); }
         public void Stop() { _time = 0; state = PlayState.Paused; }
-        public void Evaluate() { }
     }
 }

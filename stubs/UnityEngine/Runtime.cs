@@ -21,10 +21,6 @@ namespace UnityEngine
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer, WindowsEditor }
@@ -33,8 +29,6 @@ namespace UnityEngine
     {
         public static int targetFrameRate = -1;
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string persistentDataPath
         {
@@ -48,7 +42,6 @@ namespace UnityEngine
             }
         }
         public static void Quit() { Console.WriteLine("Application.Quit"); }
-        public static void OpenURL(string url) { Console.WriteLine("Application.OpenURL " + url); }
     }
 
     public static class PlayerPrefs
@@ -80,22 +73,14 @@ namespace UnityEngine
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (int)v.GetDouble() : defaultValue;
-        }
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (float)v.GetDouble() : defaultValue;
         }
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
         }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
     public static class Resources
@@ -211,7 +196,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode { None, Escape, Space, Return, A, D, Q, S, W, E, R, P, Alpha1, Alpha2, Alpha3, LeftArrow, RightArrow, UpArrow, DownArrow }
@@ -220,20 +204,15 @@ namespace UnityEngine
     {
         static Touch[] touchList = new Touch[0];
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
-        public static Vector3 mousePosition;
-        public static bool multiTouchEnabled = true;
 
         internal static void Reset()
         {
             touchList = new Touch[0];
             keys.Clear(); down.Clear(); up.Clear();
-            Array.Clear(mouse, 0, 3); Array.Clear(mouseDown, 0, 3); Array.Clear(mouseUp, 0, 3);
         }
         internal static void EndFrame()
         {
             down.Clear(); up.Clear();
-            Array.Clear(mouseDown, 0, 3); Array.Clear(mouseUp, 0, 3);
             touchList = new Touch[0];
         }
 
@@ -245,25 +224,11 @@ namespace UnityEngine
             if (pressed && keys.Add(key)) down.Add(key);
             if (!pressed && keys.Remove(key)) up.Add(key);
         }
-        /// <summary>Stand-in only: presses or releases a mouse button at a screen position.</summary>
-        public static void SetMouse(int button, bool pressed, Vector3 position)
-        {
-            mousePosition = position;
-            if (pressed && !mouse[button]) mouseDown[button] = true;
-            if (!pressed && mouse[button]) mouseUp[button] = true;
-            mouse[button] = pressed;
-        }
 
         public static int touchCount { get { return touchList.Length; } }
         public static Touch[] touches { get { return touchList.ToArray(); } }
         public static Touch GetTouch(int index) { return touchList[index]; }
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetMouseButton(int button) { return mouse[button]; }
-        public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
-        public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
-        public static float GetAxis(string axisName) { return 0f; }
     }
 
     public static class SleepTimeout
@@ -277,6 +242,5 @@ namespace UnityEngine
         public static int width = 1920;
         public static int height = 1080;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static float dpi = 160f;
     }
 }

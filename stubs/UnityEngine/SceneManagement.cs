@@ -20,11 +20,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; }
         public int handle { get; }
         public bool isLoaded { get { return loaded; } }
-        public bool IsValid() { return handle != 0; }
-        public GameObject[] GetRootGameObjects()
-        {
-            return GameObject.all.Where(g => g.scene == this && g.transform.parent == null && !g.destroyed).ToArray();
-        }
     }
 
     public static class SceneManager
@@ -36,19 +31,14 @@ namespace UnityEngine.SceneManagement
         internal static void RaiseLoaded(Scene s, LoadSceneMode m) { sceneLoaded?.Invoke(s, m); }
         internal static void RaiseUnloaded(Scene s) { sceneUnloaded?.Invoke(s); }
 
-        public static int sceneCount { get { return StubHost.loadedScenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return StubHost.buildScenes.Count; } }
         public static Scene GetActiveScene() { return StubHost.activeScene; }
-        public static Scene GetSceneAt(int index) { return StubHost.loadedScenes[index]; }
         public static Scene GetSceneByName(string name) { return StubHost.loadedScenes.FirstOrDefault(s => s.name == name); }
-        public static bool SetActiveScene(Scene scene) { StubHost.activeScene = scene; return true; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadSceneAsync(sceneBuildIndex, mode); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName, mode); }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
         {
             return Queue(StubHost.buildScenes[sceneBuildIndex], sceneBuildIndex, mode);
@@ -61,18 +51,6 @@ namespace UnityEngine.SceneManagement
         {
             var op = new AsyncOperation();
             StubHost.pendingLoads.Add((new Scene(name, index, StubHost.nextHandle++), mode, op));
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return UnloadSceneAsync(GetSceneByName(sceneName));
-        }
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            var op = new AsyncOperation();
-            if (scene != null) StubHost.UnloadNow(scene);
-            op.Complete();
             return op;
         }
     }

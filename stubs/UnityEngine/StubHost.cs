@@ -123,8 +123,7 @@ namespace UnityEngine
             foreach (var inv in mb.invokes.ToArray())
             {
                 if (inv.time > Time.time || Time.timeScale == 0f && inv.time > Time.time - 1e-6f) continue;
-                if (inv.repeat > 0) inv.time += inv.repeat;
-                else mb.invokes.Remove(inv);
+                mb.invokes.Remove(inv);
                 mb.CallMessage(inv.method, null);
             }
         }
@@ -170,11 +169,9 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
-        public static float fixedTime { get { return time; } }
 
         internal static void Reset()
         {
@@ -233,8 +230,6 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation = true;
-        public int priority;
         public event Action<AsyncOperation> completed;
         internal void Complete()
         {
