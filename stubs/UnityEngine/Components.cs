@@ -309,7 +309,6 @@ namespace UnityEngine
             return new AnimatorStateInfo { stateTag = currentStateTag, normalizedTime = currentStateNormalizedTime, length = 1f };
         }
     }
-    public class RuntimeAnimatorController : Object { }
 
     public class StateMachineBehaviour : ScriptableObject
     {
