@@ -3,7 +3,6 @@
 // 17); and the rules the drive rests on. The scene builders lay out what the two scenes hold and
 // wire the Inspector's listeners; the test taps as a player would.
 using System;
-using System.Threading;
 using Minigame;
 using MrAsghar2.UI;
 using Sky.Audio;
@@ -76,8 +75,7 @@ namespace MrAsghar2.Tests
             Tap(confirm.playButton);
             Assert.Equal(7, props.GetItValue("energy"));
             Assert.Same(MapStoryDialogManager.instance.chainDialogs[2].dialogs[0], AudioContext2D.Instance.dialogSource.clip);
-            Thread.Sleep(300);                                  // the chain times its clip on the wall clock
-            Assert.True(StubHost.RunUntil(() => SceneManager.GetActiveScene().name == "sce_level_10", 3f));
+            Assert.True(RunRealtime(() => SceneManager.GetActiveScene().name == "sce_level_10", 3f));
             Assert.Empty(StubHost.exceptions);
         }
 

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Minigame;
 using MrAsghar2;
 using MrAsghar2.GamePlay;
@@ -36,6 +37,19 @@ namespace MrAsghar2.Tests
             MrAsgharContext context = Program.Boot();
             Assert.True(StubHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Boot", 30f));
             return context;
+        }
+
+        /// <summary>Runs frames at the pace of real time until the condition holds, for the dialog
+        /// chains, which time their clips on the wall clock.</summary>
+        protected static bool RunRealtime(Func<bool> until, float max)
+        {
+            for (float t = 0; t < max; t += 0.02f)
+            {
+                if (until()) return true;
+                Thread.Sleep(20);
+                StubHost.Frame(0.02f);
+            }
+            return until();
         }
 
         /// <summary>A tap on a button, as a touch gives it.</summary>

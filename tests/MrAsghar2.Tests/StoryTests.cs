@@ -4,7 +4,6 @@
 // the tests play the engine's part (animator states, animation events) and tap as a player would.
 using System;
 using System.Linq;
-using System.Threading;
 using Minigame;
 using MrAsghar2.Cinematic;
 using MrAsghar2.GamePlay;
@@ -29,18 +28,6 @@ namespace MrAsghar2.Tests
         #region Helpers
         static PlayableAsset Cinematic(double seconds) { var a = ScriptableObject.CreateInstance<PlayableAsset>(); a.length = seconds; return a; }
         static bool Run(Func<bool> until, float max = 20f) { return StubHost.RunUntil(until, max); }
-
-        // The dialog chains time their clips on the wall clock: frames go at the pace of real time.
-        static bool RunRealtime(Func<bool> until, float max)
-        {
-            for (float t = 0; t < max; t += 0.02f)
-            {
-                if (until()) return true;
-                Thread.Sleep(20);
-                StubHost.Frame(0.02f);
-            }
-            return until();
-        }
         #endregion
 
         #region sce_dastani_01
