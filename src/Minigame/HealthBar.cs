@@ -62,15 +62,8 @@ namespace Minigame
 			this.fullHealthAmount = fullHealthAmount;
 
 			// shadowValue is assigned before the setter runs, so the catch-up starts at the new
-			// value and SetShadow shows it at once.
+			// value and SetShadow shows it at once. The setter raises OnHealthEmpty for an empty start.
 			CurrentHealth = shadowValue = currentHealth;
-			if (CurrentHealth <= 0)
-			{
-				if (OnHealthEmpty != null)
-				{
-					OnHealthEmpty();
-				}
-			}
 
 			SetShadow(shadowValue);
 		}

@@ -169,7 +169,7 @@ namespace Minigame
                 float random = UnityEngine.Random.Range(0f, 1f);
                 if (random <= chanceGuysTalk)
                 {
-                    if (asgharContext.gameService.HeshmatOnBoard)
+                    if (!test && asgharContext.gameService.HeshmatOnBoard)
                         AudioContext2D.Instance.PlayDialog("MapGuys", AudioSelectType.Random);
                     else
                         AudioContext2D.Instance.PlayDialog("MapGuys_NoHeshmat", AudioSelectType.Random);
@@ -277,7 +277,7 @@ namespace Minigame
             {
                 tutorialState = -1;
             }
-            if (!asgharContext.gameService.missionsEnd)
+            if (test || !asgharContext.gameService.missionsEnd)
             {
                 PlayButtonController.instance.SetOnStartCarMode(StartTheCar);
             }
@@ -542,7 +542,7 @@ namespace Minigame
             if (DistanceCovered >= nextLevelInfo.distanceToMission)
             {
                 CurrentCar.Stop();
-                if (OnReachedDestination != null && !gameService.missionsEnd)
+                if (OnReachedDestination != null && (test || !gameService.missionsEnd))
                 {
                     OnReachedDestination(1);
                 }
@@ -621,6 +621,8 @@ namespace Minigame
 
         void SaveConsumables()
         {
+            if (test)
+                return;
 
             asgharContext.saveLoadService.SaveProperty("fuel",
                 asgharContext.playerPropertyService.GetFatValue("fuel", 0));

@@ -168,6 +168,16 @@ namespace MrAsghar2.Tests
             Assert.True(sc.DistanceCovered > covered);
         }
 
+        [Fact]
+        public void AHealthBarSetUpEmptyTellsItsListenersOnce()
+        {
+            var bar = Lay(Make<HealthBar>("HealthBar"));
+            int told = 0;
+            bar.OnHealthEmpty += () => told++;
+            bar.Init(0f, 100f);
+            Assert.Equal(1, told);
+        }
+
         /// <summary>Boots a player back from an earlier session (past the first story and the first
         /// map dialog, with the given tutorial stages seen) and loads the drive as the title screen does.</summary>
         void LoadDrive(int tutorialSeen, float fuel = -1f)
