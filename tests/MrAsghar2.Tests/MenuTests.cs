@@ -104,10 +104,11 @@ namespace MrAsghar2.Tests
 
             var looks = menu.appreanceMenu = Make<AppearanceMenuController>("AppearanceTab", panel, false);
             menu.appearanceMenuPanel = looks.gameObject;
-            looks.appearances = new[] { AppearanceType.Normal, AppearanceType.Tanakora }.Select(type =>
+            looks.appearances = new[] { AppearanceType.Normal, AppearanceType.Tanakora, AppearanceType.Survivor }.Select(type =>
             {
                 var look = Lay(Make<AppearanceEntity>(type.ToString(), looks.transform));
                 (look.myType, look.isDefault, look.textureResourceAddress) = (type, type == AppearanceType.Normal, "AppearanceTexture/Hooshi/" + type);
+                look.forCharacter = type == AppearanceType.Survivor ? CharacterModel.Asghar : CharacterModel.Hooshangi;
                 return look;
             }).ToArray();
             Lay(menu, panel);
@@ -115,7 +116,7 @@ namespace MrAsghar2.Tests
             var cars = Make<CarShopUIController>("CarShop", canvas);
             cars.carShopPanel = Make<Transform>("CarShopPanel", cars.transform, false).gameObject;
             cars.scrollSnapRect = Snap(cars.carShopPanel.transform, out Transform carPages);
-            cars.carEntities = new[] { (CarType.Peykan, 0), (CarType.Samand, 300), (CarType.Benz, 2000), (CarType.Camaro, 90000) }.Select(c =>
+            cars.carEntities = new[] { (CarType.Peykan, 0), (CarType.Samand, 300), (CarType.Benz, 300), (CarType.Camaro, 90000) }.Select(c =>
             {
                 var e = Make<CarShopEntity>(c.Item1.ToString(), carPages);
                 (e.type, e.buyPrice, e.buyRealMoney, e.repairPrice) = (c.Item1, c.Item2, c.Item1 == CarType.Camaro, 50);
@@ -224,6 +225,10 @@ namespace MrAsghar2.Tests
             var worn = Resources.Load<Car>("cars/Peykan");   // an earlier drive left the Peykan at 40
             (worn.currentHealth, worn.level) = (40, 1);
             save.SaveCarStatus(worn);
+            worn = Resources.Load<Car>("cars/Samand");       // and the Samand bought then at 60
+            (worn.currentHealth, worn.level) = (60, 1);
+            save.SaveCarStatus(worn);
+            save.SaveCarBought(CarType.Samand, true);
             MrAsgharContext context = BootToMap();
             var shop = Object.FindObjectOfType<CarShopUIController>();
             Tap(GameObject.Find("CarShopButton").GetComponent<Button>());
@@ -233,23 +238,26 @@ namespace MrAsghar2.Tests
             Assert.Equal(100f, SceneController.Instance.healthBar.CurrentHealth);
             Tap(shop.upgradeButton);                     // level 2 for 100 coins: health 120, speed 11
             Assert.Equal(("120/120", 1.1f), (shop.strengthText.text, SceneController.Instance.CurrentCar.Speed));
-            Tap(shop.scrollSnapRect.nextButton);         // the Samand, 300 coins
+            Tap(shop.scrollSnapRect.nextButton);         // the Samand repaired for 50: the Peykan's bar stays
+            Tap(shop.repairButton);
+            Assert.Equal(("150/150", 120f), (shop.strengthText.text, SceneController.Instance.healthBar.CurrentHealth));
+            Tap(shop.scrollSnapRect.nextButton);         // the Benz, 300 coins
             Tap(shop.buyCarButton);
-            Assert.Equal(CarType.Samand, SceneController.Instance.currentCarType);
-            Tap(shop.scrollSnapRect.nextButton);
+            Assert.Equal(CarType.Benz, SceneController.Instance.currentCarType);
             Tap(shop.scrollSnapRect.nextButton);         // the Camaro, sold by the store: unpaid here
             Tap(shop.buyCarButton);
-            Assert.Equal(50, context.playerPropertyService.GetItValue("coin"));
+            Assert.Equal(0, context.playerPropertyService.GetItValue("coin"));
             Assert.Empty(StubHost.exceptions);
 
             StubHost.Reset();
             CarsDatas again = Boot().gameService.carsDatas;
-            Assert.Equal(CarType.Samand, again.currentSelectedCar.myType);
-            Car peykan = null;
+            Assert.Equal(CarType.Benz, again.currentSelectedCar.myType);
+            Car peykan = null, samand = null;
             again.TryGetCar(CarType.Peykan, ref peykan);
-            Assert.Equal((2, 120), (peykan.level, peykan.currentHealth));
-            Assert.Equal(new[] { "Samand" }, again.cars.Where(c => c.bought && !c.defaultCar).Select(c => c.name));
-            Assert.Equal(50, save.LoadProperty("coin", -1));
+            again.TryGetCar(CarType.Samand, ref samand);
+            Assert.Equal((2, 120, 150), (peykan.level, peykan.currentHealth, samand.currentHealth));
+            Assert.Equal(new[] { "Benz", "Samand" }, again.cars.Where(c => c.bought && !c.defaultCar).Select(c => c.name));
+            Assert.Equal(0, save.LoadProperty("coin", -1));
         }
 
         [Fact]
@@ -289,6 +297,9 @@ namespace MrAsghar2.Tests
             Assert.True(save.LoadProperty("Hooshangi_Appearance_Tanakora", false));
             Assert.Equal((int)AppearanceType.Tanakora, save.LoadProperty("Hooshangi_SelectedAppearance", -1));
             Assert.Equal("AppearanceTexture/Hooshi/Tanakora", save.LoadSelectedAppearanceAddress(CharacterModel.Hooshangi));
+            Tap(looks[2].buyButton);                     // Asghar's look dresses Asghar alone
+            CharactersManager characters = context.gameService.charactersManager;
+            Assert.Equal(("Tanakora", "Survivor"), (characters.GetAppearanceTexture(CharacterModel.Hooshangi).name, characters.GetAppearanceTexture(CharacterModel.Asghar).name));
             Assert.Empty(StubHost.exceptions);
         }
 

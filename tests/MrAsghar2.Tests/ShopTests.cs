@@ -79,7 +79,7 @@ namespace MrAsghar2.Tests
 
             market = Lay(Make<BlackMarketUI>("BlackMarketUI", canvas));
             var manager = Make<BlackMarketManager>("BlackMarket", canvas);
-            manager.sweetyProducts = new[] { "Donut", "Cooky", "Pirashky" }.Select(n => new BlackMarketProduct { name = n, sprite = new Sprite { name = n }, chance = 1f, cost = 300 }).ToArray();
+            manager.sweetyProducts = new[] { "Donut", "Cooky", "Pirashky" }.Select(n => new BlackMarketProduct { name = n, sprite = new Sprite { name = n }, chance = 1f, cost = 300, perUnit = false }).ToArray();
             manager.fruitProducts = manager.drinkProducts = manager.toolProducts = new BlackMarketProduct[0];
             (manager.coinChance, manager.fruitChance, manager.drinkChance, manager.toolChance) = (0f, 0f, 0f, 0f);
             var zone = new TapsellAdManager.AdZone { name = "FreeCoin", zoneId = "free-coin", reward = new RewardOption { rewardType = RewardType.Gold, rewardAmount = 150 } };
@@ -147,6 +147,7 @@ namespace MrAsghar2.Tests
         [Fact]
         public void BlackMarketRefreshesWithATicketSellsAnOfferOncePaysAFreeCoinAdAndKeepsItsOffersOverAReload()
         {
+            Random.InitState(1);
             LoadMap(1500f, ("coin", 500));
             string[] Offers()
             {
@@ -155,17 +156,18 @@ namespace MrAsghar2.Tests
             }
             string[] offers = Offers();                // the first ticket drew three offers
             Assert.Equal(3, offers.Distinct().Count());
-            Assert.All(offers, o => Assert.EndsWith(" 1 300", o));
+            Assert.All(offers, o => Assert.Matches(" [12] 300$", o));   // one or two of each, at most its max
+            Assert.Contains(offers, o => o.EndsWith(" 2 300"));
             Assert.Equal(0, save.LoadProperty("changeProductsTicket", -1));
             Assert.True(market.notifObject.activeSelf);
             Tap(market.openPanelBtn);                  // no ticket left: the offers stay
             Assert.True(market.panelObject.activeSelf && !market.notifObject.activeSelf);
             Assert.Equal(offers, Offers());
 
-            string bought = market.productImageOne.sprite.name;
+            (string bought, int count) = (market.productImageOne.sprite.name, int.Parse(market.productCountTextOne.text));
             Tap(market.buyProductBtn_1);
             Tap(market.buyProductBtn_1);               // once only: the second tap buys nothing
-            Assert.Equal((200, 200, 1, 1), (props.GetItValue("coin"), save.LoadProperty("coin", -1), props.GetItValue(bought), save.LoadProperty(bought, -1)));
+            Assert.Equal((200, 200, count, count), (props.GetItValue("coin"), save.LoadProperty("coin", -1), props.GetItValue(bought), save.LoadProperty(bought, -1)));
             Assert.False(market.buyProductBtn_1.interactable);
             Tap(market.buyProductBtn_2);               // 300 coins of 200: the no-coin box, nothing spent
             Assert.Equal(("no coin", 200), (ui.messageBox.messageText.text, props.GetItValue("coin")));

@@ -11,6 +11,7 @@ using MrAsghar2.Tut;
 using MrAsghar2.Tutorial;
 using MrAsghar2.UI;
 using Sky.Audio;
+using Sky.CameraControll;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -364,6 +365,42 @@ namespace MrAsghar2.Tests
             Assert.True(tutPanel == null);
             Assert.True(RunRealtime(() => SceneController.Instance.startTheCarButtonGameObject.activeSelf, 2f));
             Assert.Same(chain.dialogs[1], AudioContext2D.Instance.dialogSource.clip);
+            Assert.Empty(StubHost.exceptions);
+        }
+
+        [Fact]
+        public void NavigationTutorialsLastStepPointsAtTheMissionReleasesTheCameraAndItsEndIsSaved()
+        {
+            ctx = Boot();
+            Transform canvas = Go("MapCanvas", null, false).transform;
+            tutPanel = Lay(Make<TutorialPanelController>("TutorialPanel", canvas));
+            var tut = Lay(Make<MapTutorialController>("MapTutorial", canvas));
+            tut.missionSpot = Make<MapSpot>("Mission", null);
+            tut.missionSpot.transform.position = new Vector3(100f, 0f, 0f);
+            tut.cameraFollower = Make<Follower>("Main Camera", null, false);
+            tut.cameraFollower.tag = "MainCamera";
+            (tut.cameraFollower.followObj, tut.cameraFollower.hasBoundry) = (Go("Car", null).transform, false);
+            tut.cameraFollower.gameObject.AddComponent<Camera>();
+            tut.cameraFollower.gameObject.SetActive(true);
+            GameObject missionMark = Go("MissionMark", canvas, false);
+            TutorialStep last = Step("your first mission", Make<Button>("GotIt", canvas), null);
+            (last.needPointer, last.isCanvasPos, last.worldPoint, last.objectsToActive) = (true, false, tut.missionSpot.transform, new[] { missionMark });
+            tut.navigationSteps = new[] { Step("the map", null, tut.completeNavigateTutButton), null, null, null, last };
+            canvas.gameObject.SetActive(true);
+
+            tut.StartNavigateTutorial_StepOne();          // pointed at a button on the canvas
+            Assert.Same(tut.completeNavigateTutButton.transform, tutPanel.pointerTransform.parent);
+            tut.StartNavigationTutorial_StepFive();       // as the chain reaches it: the camera goes to the mission
+            StubHost.Run(1.3f);
+            Assert.Equal(("your first mission", true), (tutPanel.descText.text, missionMark.activeSelf));
+            Assert.Same(tutPanel.canvasRect, tutPanel.pointerTransform.parent);
+            Tap(last.confirmStepButton);
+            float x = tut.cameraFollower.transform.position.x;
+            StubHost.Run(1f);
+            Assert.Equal(x, tut.cameraFollower.transform.position.x);
+            Assert.False(missionMark.activeSelf);
+            Tap(tut.completeNavigateTutButton);
+            Assert.False(ctx.saveLoadService.LoadProperty("navigateTutorial", true));
             Assert.Empty(StubHost.exceptions);
         }
     }

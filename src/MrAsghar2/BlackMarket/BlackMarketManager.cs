@@ -137,6 +137,11 @@ namespace MrAsghar2.BlackMarket
                     propertyService.SetItValue("freeProductTicketOne", 1);
                     propertyService.SetItValue("freeProductTicketTwo", 1);
                     propertyService.SetItValue("freeProductTicketThree", 1);
+                    saveLoadService.SaveProperty("changeProductsTicket", 1);
+                    saveLoadService.SaveProperty("freeCoinTicket", 1);
+                    saveLoadService.SaveProperty("freeProductTicketOne", 1);
+                    saveLoadService.SaveProperty("freeProductTicketTwo", 1);
+                    saveLoadService.SaveProperty("freeProductTicketThree", 1);
 
                     saveLoadService.SaveProperty("firstTicket", true);
                 }
@@ -356,14 +361,14 @@ namespace MrAsghar2.BlackMarket
                     pProduct = GetFruitProduct(ref leftFruitProducts, ref tempFruitTotalChance, ref pProductNum);
                     productType = 1;
                 }
-                else if (randomNum >= (coinChance + sweetyChance + drinkChance + fruitChance) && randomNum < (coinChance + sweetyChance + drinkChance + fruitChance + toolChance))
+                else if (randomNum >= (coinChance + sweetyChance + drinkChance + fruitChance) && randomNum <= (coinChance + sweetyChance + drinkChance + fruitChance + toolChance))
                 {
                     pProduct = GetToolProduct(ref leftToolProducts, ref tempToolTotalChance, ref pProductNum);
                     productType = 3;
                 }
 
 
-                int pCount = Random.Range(pProduct.minCount, pProduct.maxCount);
+                int pCount = Random.Range(pProduct.minCount, pProduct.maxCount + 1);
                 int pCost = 0;
                 if (pProduct.perUnit)
                     pCost = pCount * pProduct.cost;

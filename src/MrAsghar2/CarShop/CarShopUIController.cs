@@ -201,7 +201,8 @@ namespace MrAsghar2.CarShop
                 {
                   AudioContext2D.Instance.PlaySFX("RareUI", 1);
                     currentPageCar.currentHealth = currentPageCar.currentOptions.health;
-                    SceneController.Instance.healthBar.Init(currentPageCar.currentHealth, currentPageCar.currentOptions.health);
+                    if (SceneController.Instance.currentCarType == currentPageCar.myType)
+                        SceneController.Instance.healthBar.Init(currentPageCar.currentHealth, currentPageCar.currentOptions.health);
                     asgharContext.saveLoadService.SaveCarStatus(currentPageCar);
 
                     OnPageChange(currentPageIndex);

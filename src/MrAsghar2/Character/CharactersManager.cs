@@ -46,7 +46,7 @@ namespace MrAsghar2.Character
         public Texture2D GetAppearanceTexture(CharacterModel model)
         {
             Resources.UnloadUnusedAssets();
-            if (string.IsNullOrEmpty(hooshiAppearanceTexAddress) == false)
+            if (string.IsNullOrEmpty(model == CharacterModel.Asghar ? asgharAppearanceTexAddress : hooshiAppearanceTexAddress) == false)
             {
                 switch (model)
                 {

@@ -89,7 +89,7 @@ namespace MrAsghar2.GamePlay
             if (OnScavengeStart != null)
                 OnScavengeStart();
 
-            int itemsCount = Random.Range(includeItemsCount_min, includeItemsCount_max);
+            int itemsCount = Random.Range(includeItemsCount_min, includeItemsCount_max + 1);
             if (!justMissionItem && itemsCount == 0)
             {
                 return false;
@@ -144,6 +144,8 @@ namespace MrAsghar2.GamePlay
                     weaponPartsChance = weaponPartsCount >= weaponPartCount_max ? 0 : weaponPartsChance;
                     weaponChance = weaponCount >= weaponCount_max ? 0 : weaponChance;
                     otherItemsChance = otherCount >= otherItemsCount_max ? 0 : otherItemsChance;
+                    if (foodChance + weaponPartsChance + weaponChance + otherItemsChance <= 0)
+                        break;
 
                     ic = 0;
                     chance = Random.Range(0f, foodChance + weaponPartsChance + weaponChance + otherItemsChance);
@@ -207,7 +209,7 @@ namespace MrAsghar2.GamePlay
                                 if ((int)lootItemController.otherIntModel == (int)OtherIntItem.Coin)
                                 {
                                     coinSelected = true;
-                                    coinCount = Random.Range(minCoinCount, maxCoinCount);
+                                    coinCount = Random.Range(minCoinCount, maxCoinCount + 1);
                                 }
 
                                 break;

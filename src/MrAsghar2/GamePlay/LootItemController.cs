@@ -75,7 +75,7 @@ namespace MrAsghar2.GamePlay
                 switch (type)
                 {
                     case LootItemType.Food:
-                        AudioContext2D.Instance.PlaySFX("TakeItem", Random.Range(2, 3)); // take food
+                        AudioContext2D.Instance.PlaySFX("TakeItem", Random.Range(2, 4)); // take food
 
                         if (foodType == FoodType.Drink)
                         {
@@ -131,7 +131,7 @@ namespace MrAsghar2.GamePlay
                                 saveLoadService.SaveProperty("pChip", propService.GetItValue("pChip", 0));
                                 break;
                             case OtherIntItem.Coin:
-                                AudioContext2D.Instance.PlaySFX("TakeItem", Random.Range(0,1)); // take coin
+                                AudioContext2D.Instance.PlaySFX("TakeItem", Random.Range(0,2)); // take coin
 
                                 levelController.AddToFoundedCounts(FoundableItems.Coin, itemCount);
                                 propService.AddItValue("coin", itemCount);

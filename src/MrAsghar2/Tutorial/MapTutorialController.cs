@@ -175,6 +175,7 @@ namespace MrAsghar2.Tutorial
         public void StartNavigateTutorial_StepOne()
         {
             carHealthBar.SetActive(false);
+            completeNavigateTutButton.onClick.AddListener(CompleteNavigateTutorial);
 
             DoSetActives(navigationSteps[0]);
             Camera.main.orthographicSize = 1;
@@ -310,7 +311,8 @@ namespace MrAsghar2.Tutorial
 
         public void EndNavigatopnTutorial_StepFive()
         {
-            cameraFollower.SetCanFollow(true);
+            ReverseSetActives(navigationSteps[4]);
+            cameraFollower.SetCanFollow(false);
         }
         #endregion
 

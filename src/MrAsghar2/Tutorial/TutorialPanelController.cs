@@ -72,7 +72,10 @@ namespace MrAsghar2.Tutorial
                     pointerTransform.anchoredPosition = Vector3.zero;
                 }
                 else
+                {
+                    pointerTransform.SetParent(canvasRect);
                     pointerTransform.anchoredPosition = CanvasPositionConverter.WorldToCanvasPosition(canvasRect, Camera.main, step.worldPoint.position);
+                }
             }
             else
                 pointerTransform.gameObject.SetActive(false);

@@ -156,7 +156,7 @@ namespace MrAsghar2.UI
         public void SelectAppearance(CharacterModel forChar, AppearanceType type, int appearanceID)
         {
             Sky.Audio.AudioContext2D.Instance.PlaySFX("FrequentUI", 0);
-            asgharContext.gameService.charactersManager.SetAppearanceAddress(CharacterModel.Hooshangi,
+            asgharContext.gameService.charactersManager.SetAppearanceAddress(forChar,
                 appearances[appearanceID].textureResourceAddress);
 
             selectedAppearance = type;

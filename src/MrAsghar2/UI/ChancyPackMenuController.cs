@@ -64,7 +64,7 @@ namespace MrAsghar2.UI
         [Space(5f)]
         public float oneSpecialItemChance = 0.75f;
         public float twoSpecialItemChance = 0.2f;
-        public float fiveSpecialItemChance = 0.5f;
+        public float fiveSpecialItemChance = 0.05f;
 
         [Space(5f)]
         public float lowAmountCoinChance = 0.5f;

@@ -84,7 +84,7 @@ namespace MrAsghar2.UI
         {
             weaponIconImage.sprite = icon;
 
-            int oneFourth = maxH / 4;
+            float oneFourth = maxH / 4f;
 
             if (currentH >= oneFourth * 3)
                 weaponHealthImage.sprite = greenHealthSpr;
