@@ -154,6 +154,9 @@ namespace MrAsghar2
 
                     switch(level)
                     {
+                        case 1:
+                            cars[i].currentOptions = cars[i].options_lvl1;
+                            break;
                         case 2:
                             cars[i].currentOptions = cars[i].options_lvl2;
                             break;

@@ -162,6 +162,11 @@ namespace MrAsghar2
                 asgharContext.saveLoadService.SaveProperty(productsSettings.fuelProductName, asgharContext.playerPropertyService.GetFatValue(productsSettings.fuelProductName, 0));
                 asgharContext.saveLoadService.SaveProperty(productsSettings.chipProductName, asgharContext.playerPropertyService.GetItValue(productsSettings.chipProductName, 0));
                 asgharContext.saveLoadService.SaveProperty("coin", asgharContext.playerPropertyService.GetItValue("coin", 0));
+                asgharContext.saveLoadService.SaveProperty("changeProductsTicket", 1);
+                asgharContext.saveLoadService.SaveProperty("freeCoinTicket", 1);
+                asgharContext.saveLoadService.SaveProperty("freeProductTicketOne", 1);
+                asgharContext.saveLoadService.SaveProperty("freeProductTicketTwo", 1);
+                asgharContext.saveLoadService.SaveProperty("freeProductTicketThree", 1);
 
                 asgharContext.saveLoadService.SaveProperty("FST", true);
             }
@@ -351,6 +356,7 @@ namespace MrAsghar2
                         if (carsDatas.currentSelectedCar.currentHealth < 1 && asgharContext.playerPropertyService.GetBlValue("RepairKit", false))
                         {
                             carsDatas.currentSelectedCar.currentHealth = (int)(carsDatas.currentSelectedCar.currentOptions.health * 0.66f);
+                            asgharContext.saveLoadService.SaveCarStatus(carsDatas.currentSelectedCar);
                             asgharContext.playerPropertyService.SetBlValue("RepairKit", false);
                             asgharContext.saveLoadService.SaveProperty("RepairKit", false);
                         }

@@ -58,11 +58,6 @@ namespace MrAsghar2
 
             carUI.SetHealthBar(car.currentHealth, car.currentOptions.health);
 
-            if(myCar.currentHealth <= 0)
-            {
-                Dead();
-            }
-
             if(normalCar != null)
             {
                 Destroy(normalCarObj);
@@ -74,6 +69,11 @@ namespace MrAsghar2
 
             normalCarObj = normalCar;
             crashedCarObj = crashedCar;
+
+            if(myCar.currentHealth <= 0)
+            {
+                Dead();
+            }
         }
 
         public void RefreshHealthBar(int cuHP,int maxHP)

@@ -109,6 +109,7 @@ namespace MrAsghar2
                     {
                         propertyService.TryConsumeItValue("energy", requirEnergy);
                         propertyService.TryConsumeFatValue("fuel", requireFuel);
+                        saveLoadService.SaveProperty("fuel", propertyService.GetFatValue("fuel", 0f));
 
                         StopStartSound();
 

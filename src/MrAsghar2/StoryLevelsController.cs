@@ -47,6 +47,7 @@ namespace MrAsghar2
                 SwitchToStoryCamera();
                 yield return new WaitForSeconds(.15f);
                 director.Play(playableStories[0].playable);
+                playableStories[0].onStart.Invoke();
                 cinematicPlaying = true;
             }
         }

@@ -90,6 +90,7 @@ namespace MrAsghar2.Tests
             Lay(canvas.AddComponent<ConfirmMissionPanelController>());
             Lay(canvas.AddComponent<MainMenuHUDManager>());
             Lay(canvas.AddComponent<ChipUIManager>());
+            Lay(canvas.AddComponent<RepairMissionOfferPanel>()).repairDatas = new CarRepairData[0];
             missions.mainMenuUIContext = canvas.AddComponent<MainMenuUIContext>();
             root.SetActive(true);
         }
@@ -147,6 +148,35 @@ namespace MrAsghar2.Tests
             Assert.False(zombieSpot.ZombiesIsAlive);
             Assert.False(zombieSpot.zombies.activeSelf);
             Assert.Equal(target, MapController.instance.car.position);
+            Assert.Empty(StubHost.exceptions);
+        }
+
+        [Fact]
+        public void ABrokenCarComesCrashedOntoTheMapAndARepairKitMendsItForGood()
+        {
+            var broken = Resources.Load<Car>("cars/Peykan");
+            broken.currentHealth = 0;
+            new SaveLoadService().SaveCarStatus(broken);
+            StubHost.RegisterScene("sce_mapOne", BuildMapOne);
+            MrAsgharContext context = Boot();
+            context.sceneManagerService.LoadSceneSingle("sce_mapOne");
+            StubHost.Run(1.5f);
+            PlayerCarController car = PlayerCarController.instance;
+            Assert.Equal((false, true), (car.normalCarObj.activeSelf, car.crashedCarObj.activeSelf));
+            Assert.True(MainMenuUIContext.instance.repairMissionPanel.rapairMissionPanel.activeSelf);
+
+            context.saveLoadService.SaveProperty("RepairKit", true);   // a kit found in a level
+            StubHost.Reset();
+            StubHost.RegisterScene("sce_mapOne", BuildMapOne);
+            context = Boot();
+            context.sceneManagerService.LoadSceneSingle("sce_mapOne");
+            StubHost.Frame();
+            car = PlayerCarController.instance;
+            Assert.Equal((66, true, false), (car.Health, car.normalCarObj.activeSelf, car.crashedCarObj.activeSelf));
+            int health = 0, level = 0;
+            Assert.True(context.saveLoadService.TryLoadCarStatus(CarType.Peykan, ref health, ref level));
+            Assert.Equal(66, health);
+            Assert.False(context.saveLoadService.LoadProperty("RepairKit", true));
             Assert.Empty(StubHost.exceptions);
         }
 

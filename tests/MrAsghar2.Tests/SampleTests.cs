@@ -32,6 +32,7 @@ namespace MrAsghar2.Tests
             var showModal = Child<ShowModalButton>(main);  // shows SamplePopUp
             var toMain = Child<ChangeWindowButton>(shop);   // changes to MainMenu
             var close = Child<CloseParentModal>(modal);
+            var hide = Child<OpenUi.Button.HideModalButton>(main);   // hides SamplePopUp
             var manager = new SampleUiManager(new UiManagerSetting { windows = { main, shop }, modals = { modal } });
 
             manager.ChangeWindow(SampleWindowType.ShopMenu);
@@ -48,6 +49,11 @@ namespace MrAsghar2.Tests
             Tap(close.GetComponent<UnityEngine.UI.Button>());
             StubHost.Frame();
             Assert.True(modal.gameObject.activeSelf);
+            StubHost.Run(0.5f);
+            Assert.False(modal.gameObject.activeSelf);
+            Tap(showModal.GetComponent<UnityEngine.UI.Button>());
+            StubHost.Run(0.5f);
+            Tap(hide.GetComponent<UnityEngine.UI.Button>());
             StubHost.Run(0.5f);
             Assert.False(modal.gameObject.activeSelf);
             Assert.Empty(StubHost.exceptions);

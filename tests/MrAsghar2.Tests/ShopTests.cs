@@ -113,7 +113,7 @@ namespace MrAsghar2.Tests
 
             Tap(radioUI.startMissionButton);
             Assert.Equal((0, 740f, 0), (props.GetItValue("energy"), props.GetFatValue("fuel", 0f), props.GetItValue("radioMission")));
-            Assert.Equal((0, 0), (save.LoadProperty("energy", -1), save.LoadProperty("radioMission", -1)));
+            Assert.Equal((0, 0, 740f), (save.LoadProperty("energy", -1), save.LoadProperty("radioMission", -1), save.LoadProperty("fuel", -1f)));
             Assert.True(StubHost.RunUntil(() => SceneManager.GetActiveScene().name == "sce_level_09", 5f));
             RadioMissionAgent agent = context.gameService.radioMissionAgent;
             Assert.Equal((0, 500, 50, 1), (agent.currentMissionIndex, agent.coinReward, agent.fuelReward, agent.chancePackReward));

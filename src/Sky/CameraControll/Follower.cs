@@ -44,7 +44,7 @@ namespace Sky.CameraControll{
             sqrPassiveDistance = Mathf.Pow(passiveDistance, 2);
             sqrReachDistance = Mathf.Pow(reachDistance, 2);
             CalculateCameraSizes();
-            FindBoundryBorders();
+            if (hasBoundry) { FindBoundryBorders(); }
             InstantPositioning();
         }
 

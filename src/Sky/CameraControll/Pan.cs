@@ -27,7 +27,7 @@ namespace Sky.CameraControll{
         private void Start(){
             if (cam == null) { cam = Camera.main; }
             CalculateCameraSizes();
-            FindBoundryBorders();
+            if (boundCamera) { FindBoundryBorders(); }
         }
 
         public void SetCanPaning(bool can) {
