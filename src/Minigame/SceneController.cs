@@ -381,7 +381,7 @@ namespace Minigame
             currentCarType = car;
             Vector3 position = Environment.Instance.GetCarPositionRelativeToEnv();
             position.z = 0;
-            currentCar = (GameObject.Instantiate(carPrefabs[(int)car], position, Quaternion.identity) as GameObject).GetComponent<CarManager>();
+            currentCar = GameObject.Instantiate(carPrefabs[(int)car], position, Quaternion.identity).GetComponent<CarManager>();
             currentCar.Speed = speed;
             currentCar.FuelUsageEfficency = fuelEfficency;
             currentCar.FuelUsage = fuelUsage;
@@ -422,7 +422,7 @@ namespace Minigame
                     {
                         Time.timeScale = 0;
                         var rectTransform = brakePedal.transform as RectTransform;
-						tutorialWindow.Activate(((RectTransform)brakePedal.transform).anchoredPosition.x, 3);
+						tutorialWindow.Activate(rectTransform.anchoredPosition.x, 3);
 
                         handTransform.anchoredPosition = rectTransform.anchoredPosition;
                         handGameObject.SetActive(true);
