@@ -504,15 +504,13 @@ namespace Minigame
                             break;
                         case 4://window opened for first time
 
-                            CarManager.WindowState x = currentCar.forwardWindow.GetState();
-                            if (x != CarManager.WindowState.Closed)
+                            if (currentCar.forwardWindow.GetState() != CarManager.WindowState.Closed)
                             {
                                 quoteBox.Deactivate();
                             }
                             break;
                         case 5://close the window 
-                            CarManager.WindowState y = currentCar.forwardWindow.GetState();
-                            if (y == CarManager.WindowState.Closed)
+                            if (currentCar.forwardWindow.GetState() == CarManager.WindowState.Closed)
                             {
                                 quoteBox.Deactivate();
                             }
