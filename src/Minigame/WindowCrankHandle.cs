@@ -125,12 +125,12 @@ namespace Minigame
             }
         }
 
-        void ShowBackLayer(float a)
+        void ShowBackLayer(float progress)
         {
-            a = Mathf.Clamp01(a);
-            var s = backLayer.sizeDelta;
-            s.y = a * 140;
-            backLayer.sizeDelta = s;
+            progress = Mathf.Clamp01(progress);
+            var size = backLayer.sizeDelta;
+            size.y = progress * 140;
+            backLayer.sizeDelta = size;
         }
     }
 }
