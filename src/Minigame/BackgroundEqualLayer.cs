@@ -35,9 +35,9 @@ namespace Minigame
 			width = (max - min);
 			// The loop width is the span from first to last item, plus one spacing, plus
 			// extraDistance; e.g. items at 0, 4 and 8 give 8 + 4 = 12 before the extra.
-			float d = width / (items.Length - 1);
+			float spacing = width / (items.Length - 1);
 
-			width += d + extraDistance;
+			width += spacing + extraDistance;
 		}
 
 		void Update()
