@@ -43,9 +43,9 @@ namespace Minigame
 
 				currentAmount = Mathf.Clamp(value, 0, fullHealthAmount);
 
-				var p = healthBar.localScale;
-				p.x = currentAmount / fullHealthAmount;
-				healthBar.localScale = p;
+				var scale = healthBar.localScale;
+				scale.x = currentAmount / fullHealthAmount;
+				healthBar.localScale = scale;
 
 				// play the shadow catch up
 				startValue = shadowValue;
@@ -111,9 +111,9 @@ namespace Minigame
 
 		private void SetShadow(float value)
 		{
-			var p = healthBarShadow.localScale;
-			p.x = value / fullHealthAmount;
-			healthBarShadow.localScale = p;
+			var scale = healthBarShadow.localScale;
+			scale.x = value / fullHealthAmount;
+			healthBarShadow.localScale = scale;
 		}
 	}
 }
