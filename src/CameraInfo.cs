@@ -154,10 +154,10 @@ public class CameraInfo : MonoBehaviour
 		return (flow) * 2 < 1 ? flow * flow * flow * 4 : ((flow - 1) * (flow - 1) * (flow - 1) * 8 + 1) / 2 + .5f;
 	}
 
-	public void MoveTo(float p)
+	public void MoveTo(float targetY)
 	{
 		startY = cameraTransform.position.y;
-		endY = p;
+		endY = targetY;
 
 		time = 0;
 		duration = 1f;
