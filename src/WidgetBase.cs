@@ -26,9 +26,9 @@ public class WidgetBase : MonoBehaviour
         slotAnimator.SetBool("warn", false);
     }
 
-    public virtual void SetTutorialMode(bool t)
+    public virtual void SetTutorialMode(bool tutorialMode)
     {
-        isTutorialMode = t;
+        isTutorialMode = tutorialMode;
     }
 
     protected virtual void Update()
