@@ -236,40 +236,40 @@ namespace MrAsghar2
             productProducer.OnProduceTimer += OnNextProduceTimer;
 
             DateTime tempTime = DateTime.UtcNow;
-            bool tempTest = false;
+            bool producing = false;
 
-            tempTest = asgharContext.playerPropertyService.GetFatValue(productsSettings.fuelProductName, 0) < productsSettings.fuelMaxCount;
+            producing = asgharContext.playerPropertyService.GetFatValue(productsSettings.fuelProductName, 0) < productsSettings.fuelMaxCount;
             if (!asgharContext.saveLoadService.LoadDateTime(productsSettings.fuelProductName, out tempTime))
             {
                 asgharContext.saveLoadService.SaveDateTime(productsSettings.fuelProductName, tempTime);
             }
-            productProducer.RegisterProduct(productsSettings.fuelProductName, productsSettings.fuelProduceTime, productsSettings.fuelProduceCount, tempTime, tempTest);
+            productProducer.RegisterProduct(productsSettings.fuelProductName, productsSettings.fuelProduceTime, productsSettings.fuelProduceCount, tempTime, producing);
             tempTime = DateTime.UtcNow;
 
-            tempTest = asgharContext.playerPropertyService.GetItValue(productsSettings.energyProductName, 0) < productsSettings.energyMaxCount;
+            producing = asgharContext.playerPropertyService.GetItValue(productsSettings.energyProductName, 0) < productsSettings.energyMaxCount;
             if (!asgharContext.saveLoadService.LoadDateTime(productsSettings.energyProductName, out tempTime))
             {
                 asgharContext.saveLoadService.SaveDateTime(productsSettings.energyProductName, tempTime);
             }
-            productProducer.RegisterProduct(productsSettings.energyProductName, productsSettings.energyProduceTime, productsSettings.energyProduceCount, tempTime, tempTest);
+            productProducer.RegisterProduct(productsSettings.energyProductName, productsSettings.energyProduceTime, productsSettings.energyProduceCount, tempTime, producing);
             tempTime = DateTime.UtcNow;
 
-            tempTest = asgharContext.playerPropertyService.GetItValue(productsSettings.chipProductName, 0) < productsSettings.chipMaxCount;
+            producing = asgharContext.playerPropertyService.GetItValue(productsSettings.chipProductName, 0) < productsSettings.chipMaxCount;
             if (!asgharContext.saveLoadService.LoadDateTime(productsSettings.chipProductName, out tempTime))
             {
                 asgharContext.saveLoadService.SaveDateTime(productsSettings.chipProductName, tempTime);
             }
-            productProducer.RegisterProduct(productsSettings.chipProductName, productsSettings.chipProductTime, productsSettings.chipProduceCount, tempTime, tempTest);
+            productProducer.RegisterProduct(productsSettings.chipProductName, productsSettings.chipProductTime, productsSettings.chipProduceCount, tempTime, producing);
             tempTime = DateTime.UtcNow;
 
-            tempTest = asgharContext.playerPropertyService.GetItValue(productsSettings.rMissionName, 0) < productsSettings.rMissionMaxCount;
+            producing = asgharContext.playerPropertyService.GetItValue(productsSettings.rMissionName, 0) < productsSettings.rMissionMaxCount;
             if (!asgharContext.saveLoadService.LoadDateTime(productsSettings.rMissionName, out tempTime))
             {
                 asgharContext.saveLoadService.SaveDateTime(productsSettings.rMissionName, tempTime);
             }
 
-            int tempTimeInt = UnityEngine.Random.Range(productsSettings.rMissionProduceTime_min, productsSettings.rMissionProduceTime_max);
-            productProducer.RegisterProduct(productsSettings.rMissionName, tempTimeInt, productsSettings.chipProduceCount, tempTime, tempTest);
+            int rMissionProduceTime = UnityEngine.Random.Range(productsSettings.rMissionProduceTime_min, productsSettings.rMissionProduceTime_max);
+            productProducer.RegisterProduct(productsSettings.rMissionName, rMissionProduceTime, productsSettings.chipProduceCount, tempTime, producing);
 
             productProducer.StartProducer(context, 1f, new TimeSpan(0, 0, 0));
             //-------
