@@ -155,12 +155,12 @@ namespace MrAsghar2.Tutorial
                 upgradeTutorial_buttonsToUnInteractible[i].interactable = true;
         }
 
-        void HideIndicators(bool hide)
+        void SetActiveIndicators(bool active)
         {
             GameObject[] iObjs = GameObject.FindGameObjectsWithTag("Indicator");
             foreach (var iObj in iObjs)
             {
-                iObj.SetActive(hide);
+                iObj.SetActive(active);
             }
         }
 
