@@ -125,7 +125,7 @@ namespace MrAsghar2.Tutorial
                 step.objectsToActive[i].SetActive(false);
         }
 
-        void DeactiveBoxCollider2D()
+        void DeactiveColliders()
         {
             for (int i = deactiveColliders.Length - 1; i >= 0; i--)
                 deactiveColliders[i].enabled = false;
