@@ -101,9 +101,9 @@ namespace MrAsghar2.UI
             if (asgharContext.playerPropertyService.TryConsumeItValue("coin", repairCost))
             {
                 AudioContext2D.Instance.PlaySFX("RareUI",1);
-                var cost = asgharContext.gameService.carsDatas.currentSelectedCar.currentOptions.health;
-                asgharContext.gameService.carsDatas.currentSelectedCar.currentHealth = cost;
-                SceneController.Instance.healthBar.CurrentHealth = cost;
+                var fullHealth = asgharContext.gameService.carsDatas.currentSelectedCar.currentOptions.health;
+                asgharContext.gameService.carsDatas.currentSelectedCar.currentHealth = fullHealth;
+                SceneController.Instance.healthBar.CurrentHealth = fullHealth;
                 SceneController.Instance.CurrentCar.Repair();
                 asgharContext.saveLoadService.SaveCarStatus(asgharContext.gameService.carsDatas.currentSelectedCar);
                 asgharContext.saveLoadService.SaveProperty("coin", asgharContext.playerPropertyService.GetItValue("coin", 0));
