@@ -99,9 +99,9 @@ namespace MrAsghar2.UI
 
         public void RefreshChancePackRelateds()
         {
-            int temp = propertyService.GetItValue("chancePack", 0);
+            int packCount = propertyService.GetItValue("chancePack", 0);
 
-            if (temp == 0)
+            if (packCount == 0)
             {
                 openButtonImage.sprite = deactiveBtnSpr;
                 openButton.interactable = false;
@@ -113,7 +113,7 @@ namespace MrAsghar2.UI
             }
             if (availablePackCounterText != null)
             {
-                if (temp == 0)
+                if (packCount == 0)
                 {
                     availablePackCounterText.text = string.Empty;
                     if (countBackObj != null)
@@ -123,7 +123,7 @@ namespace MrAsghar2.UI
                 }
                 else
                 {
-                    availablePackCounterText.text = temp.ToString();
+                    availablePackCounterText.text = packCount.ToString();
                     if (countBackObj != null)
                     {
                         countBackObj.SetActive(true);
@@ -132,10 +132,10 @@ namespace MrAsghar2.UI
             }
             if (describeCounterText != null)
             {
-                if (temp == 0)
+                if (packCount == 0)
                     describeCounterText.text = string.Empty;
                 else
-                    describeCounterText.text = faYouString + " " + temp.ToString() + " " + faDesctibeCounterString;
+                    describeCounterText.text = faYouString + " " + packCount.ToString() + " " + faDesctibeCounterString;
             }
         }
 
