@@ -67,12 +67,12 @@ namespace MrAsghar2.UI
                     {
                         float y = ((listCenterPos.anchoredPosition.y + (height * 0.5f)) - ((betweenButtonGap * (i + 1)) + (buttonHeight * (i + 0.5f))));
                         Vector2 pos = new Vector2(listCenterPos.anchoredPosition.x, y);
-                        var tmp = Instantiate(itemButton.gameObject);
-                        tmp.transform.SetParent(buttonContainer);
-                        tmp.transform.GetComponent<RectTransform>().localScale = Vector3.one;
-                        tmp.transform.GetComponent<RectTransform>().anchoredPosition = pos;
+                        var buttonObject = Instantiate(itemButton.gameObject);
+                        buttonObject.transform.SetParent(buttonContainer);
+                        buttonObject.transform.GetComponent<RectTransform>().localScale = Vector3.one;
+                        buttonObject.transform.GetComponent<RectTransform>().anchoredPosition = pos;
 
-                        itemButtons.Add(tmp.GetComponent<Button>());
+                        itemButtons.Add(buttonObject.GetComponent<Button>());
 
                     }
                 }
