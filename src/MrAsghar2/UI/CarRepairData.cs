@@ -3,7 +3,6 @@
  */
 using System;
 using UnityEngine;
-using SerializableAttribute = System.SerializableAttribute;
 
 namespace MrAsghar2.UI
 {
