@@ -64,48 +64,28 @@ namespace MrAsghar2.Character
         public bool TryUpgradeCharacter(CharacterModel character, float powerA, float speedA, float chanceA, out CharacterAbilities ability)
         {
             ability = null;
-            if (characters.Length > 0)
+            for (int i = characters.Length - 1; i >= 0; i--)
             {
-                int i = characters.Length - 1;
-                while (true)
+                if (characters[i].character == character)
                 {
-                    if (i >= 0)
-                    {
-                        if (characters[i].character == character)
-                        {
-                            characters[i].extraAttackPower += powerA;
-                            characters[i].extraMoveSpeed += speedA;
-                            characters[i].extraLuckChance += chanceA;
-                            characters[i].level += 1;
-                            ability = characters[i];
-                            return true;
-                        }
-                        i--;
-                        continue;
-                    }
-                    break;
+                    characters[i].extraAttackPower += powerA;
+                    characters[i].extraMoveSpeed += speedA;
+                    characters[i].extraLuckChance += chanceA;
+                    characters[i].level += 1;
+                    ability = characters[i];
+                    return true;
                 }
             }
             return false;
         }
         public bool TrySetCharacterAbilities(CharacterModel character, CharacterAbilities ability)
         {
-            if (characters.Length > 0)
+            for (int index = characters.Length - 1; index >= 0; index--)
             {
-                var index = characters.Length - 1;
-                while (true)
+                if (characters[index].character == character)
                 {
-                    if (index >= 0)
-                    {
-                        if (characters[index].character == character)
-                        {
-                            characters[index] = ability;
-                            return true;
-                        }
-                        index--;
-                        continue;
-                    }
-                    break;
+                    characters[index] = ability;
+                    return true;
                 }
             }
             return false;
@@ -113,22 +93,12 @@ namespace MrAsghar2.Character
         public bool TryGetCharacterAbilities(CharacterModel character, out CharacterAbilities ability)
         {
             ability = ScriptableObject.CreateInstance<CharacterAbilities>();
-            if (characters.Length > 0)
+            for (int index = characters.Length - 1; index >= 0; index--)
             {
-                var index = characters.Length - 1;
-                while (true)
+                if (characters[index].character == character)
                 {
-                    if (index >= 0)
-                    {
-                        if (characters[index].character == character)
-                        {
-                            ability = characters[index];
-                            return true;
-                        }
-                        index--;
-                        continue;
-                    }
-                    break;
+                    ability = characters[index];
+                    return true;
                 }
             }
             return false;
@@ -136,23 +106,13 @@ namespace MrAsghar2.Character
         public bool TryAddMoveSpeedSpeedValue(CharacterModel character, float value, out CharacterAbilities ability)
         {
             ability = ScriptableObject.CreateInstance<CharacterAbilities>();
-            if (characters.Length > 0)
+            for (int i = characters.Length - 1; i >= 0; i--)
             {
-                int i = characters.Length - 1;
-                while (true)
+                if (characters[i].character == character)
                 {
-                    if (i >= 0)
-                    {
-                        if (characters[i].character == character)
-                        {
-                            characters[i].extraMoveSpeed += value;
-                            ability = characters[i];
-                            return true;
-                        }
-                        i--;
-                        continue;
-                    }
-                    break;
+                    characters[i].extraMoveSpeed += value;
+                    ability = characters[i];
+                    return true;
                 }
             }
             return false;
@@ -160,23 +120,13 @@ namespace MrAsghar2.Character
         public bool TryAddLuckChanceValue(CharacterModel character, float value, out CharacterAbilities ability)
         {
             ability = ScriptableObject.CreateInstance<CharacterAbilities>();
-            if (characters.Length > 0)
+            for (int i = characters.Length - 1; i >= 0; i--)
             {
-                int i = characters.Length - 1;
-                while (true)
+                if (characters[i].character == character)
                 {
-                    if (i >= 0)
-                    {
-                        if (characters[i].character == character)
-                        {
-                            characters[i].extraLuckChance += value;
-                            ability = characters[i];
-                            return true;
-                        }
-                        i--;
-                        continue;
-                    }
-                    break;
+                    characters[i].extraLuckChance += value;
+                    ability = characters[i];
+                    return true;
                 }
             }
             return false;
@@ -184,23 +134,13 @@ namespace MrAsghar2.Character
         public bool TryAddAttackPowerValue(CharacterModel character, float value, out CharacterAbilities ability)
         {
             ability = ScriptableObject.CreateInstance<CharacterAbilities>();
-            if (characters.Length > 0)
+            for (int i = characters.Length - 1; i >= 0; i--)
             {
-                int i = characters.Length - 1;
-                while (true)
+                if (characters[i].character == character)
                 {
-                    if (i >= 0)
-                    {
-                        if (characters[i].character == character)
-                        {
-                            characters[i].extraAttackPower += value;
-                            ability = characters[i];
-                            return true;
-                        }
-                        i--;
-                        continue;
-                    }
-                    break;
+                    characters[i].extraAttackPower += value;
+                    ability = characters[i];
+                    return true;
                 }
             }
             return false;
