@@ -103,7 +103,7 @@ namespace MrAsghar2.Character
             }
             return false;
         }
-        public bool TryAddMoveSpeedSpeedValue(CharacterModel character, float value, out CharacterAbilities ability)
+        public bool TryAddMoveSpeedValue(CharacterModel character, float value, out CharacterAbilities ability)
         {
             ability = ScriptableObject.CreateInstance<CharacterAbilities>();
             for (int i = characters.Length - 1; i >= 0; i--)
