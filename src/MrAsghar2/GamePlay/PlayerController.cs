@@ -347,99 +347,99 @@ namespace MrAsghar2.GamePlay
 
 		public void FindTarget()
 		{
-			LevelSpot[] array = UnityEngine.Object.FindObjectsOfType<LevelSpot>();
-			bool flag = false;
+			LevelSpot[] spots = UnityEngine.Object.FindObjectsOfType<LevelSpot>();
+			bool spotFound = false;
 			if (selectedSpot)
 			{
 				UnselectSpot();
 			}
-			LevelSpot levelSpot = null;
-			LevelSpot levelSpot2 = null;
-			LevelSpot levelSpot3 = null;
-			LevelSpot levelSpot4 = null;
-			LevelSpot levelSpot5 = null;
-			LevelSpot levelSpot6 = null;
-			float num = 0f;
-			float num2 = 0f;
-			for (int i = 0; i <= array.Length - 1; i++)
+			LevelSpot aliveZombieSpot = null;
+			LevelSpot cabinetSpot = null;
+			LevelSpot deadZombieSpot = null;
+			LevelSpot nextAreaSpot = null;
+			LevelSpot exitLevelSpot = null;
+			LevelSpot otherSpot = null;
+			float nearestSqrDistance = 0f;
+			float sqrDistance = 0f;
+			for (int i = 0; i <= spots.Length - 1; i++)
 			{
-				if (array[i].type == SpotType.AliveZombie)
+				if (spots[i].type == SpotType.AliveZombie)
 				{
-					if (levelSpot == null)
+					if (aliveZombieSpot == null)
 					{
-						flag = true;
-						levelSpot = array[i];
-						num = (base.transform.position - levelSpot.transform.position).sqrMagnitude;
+						spotFound = true;
+						aliveZombieSpot = spots[i];
+						nearestSqrDistance = (base.transform.position - aliveZombieSpot.transform.position).sqrMagnitude;
 						continue;
 					}
-					num2 = (base.transform.position - array[i].transform.position).sqrMagnitude;
-					if (num2 < num)
+					sqrDistance = (base.transform.position - spots[i].transform.position).sqrMagnitude;
+					if (sqrDistance < nearestSqrDistance)
 					{
-						num = num2;
-						levelSpot = array[i];
+						nearestSqrDistance = sqrDistance;
+						aliveZombieSpot = spots[i];
 					}
 				}
-				else if (array[i].type == SpotType.Cabinet && array[i].isEnabledSpot)
+				else if (spots[i].type == SpotType.Cabinet && spots[i].isEnabledSpot)
 				{
-					flag = true;
-					levelSpot2 = array[i];
+					spotFound = true;
+					cabinetSpot = spots[i];
 				}
-				else if (array[i].type == SpotType.DeadZombie && array[i].isEnabledSpot)
+				else if (spots[i].type == SpotType.DeadZombie && spots[i].isEnabledSpot)
 				{
-					flag = true;
-					levelSpot3 = array[i];
+					spotFound = true;
+					deadZombieSpot = spots[i];
 				}
-				else if (array[i].type == SpotType.NextArea && array[i].isEnabledSpot)
+				else if (spots[i].type == SpotType.NextArea && spots[i].isEnabledSpot)
 				{
-					flag = true;
-					levelSpot4 = array[i];
+					spotFound = true;
+					nextAreaSpot = spots[i];
 				}
-				else if (array[i].type == SpotType.Other && array[i].isEnabledSpot)
+				else if (spots[i].type == SpotType.Other && spots[i].isEnabledSpot)
 				{
-					flag = true;
-					levelSpot6 = array[i];
+					spotFound = true;
+					otherSpot = spots[i];
 				}
-				else if (array[i].type == SpotType.ExitLevel && array[i].isEnabledSpot)
+				else if (spots[i].type == SpotType.ExitLevel && spots[i].isEnabledSpot)
 				{
-					flag = true;
-					levelSpot5 = array[i];
+					spotFound = true;
+					exitLevelSpot = spots[i];
 				}
 			}
-			if (flag)
+			if (spotFound)
 			{
-				if (levelSpot != null)
+				if (aliveZombieSpot != null)
 				{
-					mySpot = levelSpot;
+					mySpot = aliveZombieSpot;
 					SetTarget(mySpot.aliveZombiePoint);
 					levelController.hudController.SetActionButtonIcon(ActionType.Attack);
 				}
-				else if (levelSpot2 != null)
+				else if (cabinetSpot != null)
 				{
-					mySpot = levelSpot2;
+					mySpot = cabinetSpot;
 					SetTarget(mySpot.lootPoint);
 					levelController.hudController.SetActionButtonIcon(ActionType.Scavenge);
 				}
-				else if (levelSpot3 != null)
+				else if (deadZombieSpot != null)
 				{
-					mySpot = levelSpot3;
+					mySpot = deadZombieSpot;
 					SetTarget(mySpot.deadZombiePoint);
 					levelController.hudController.SetActionButtonIcon(ActionType.Scavenge);
 				}
-				else if (levelSpot4 != null)
+				else if (nextAreaSpot != null)
 				{
-					mySpot = levelSpot4;
+					mySpot = nextAreaSpot;
 					SetTarget(mySpot.generalPoint);
 					levelController.hudController.SetActionButtonIcon(ActionType.Move);
 				}
-				else if (levelSpot6 != null)
+				else if (otherSpot != null)
 				{
-					mySpot = levelSpot6;
+					mySpot = otherSpot;
 					SetTarget(mySpot.generalPoint);
 					levelController.hudController.SetActionButtonIcon(ActionType.Move);
 				}
-				else if (levelSpot5 != null)
+				else if (exitLevelSpot != null)
 				{
-					mySpot = levelSpot5;
+					mySpot = exitLevelSpot;
 					SetTarget(mySpot.generalPoint);
 					levelController.hudController.SetActionButtonIcon(ActionType.Move);
 				}
