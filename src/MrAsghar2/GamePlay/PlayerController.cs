@@ -99,7 +99,7 @@ namespace MrAsghar2.GamePlay
 
 		private float dis;
 
-		private float temp;
+		private float step;
 
 		private int dir = 1;
 
@@ -303,10 +303,10 @@ namespace MrAsghar2.GamePlay
 			if (walkToHidingPos)
 			{
 				dis = hidingPoint.position.x - base.transform.position.x;
-				temp = overallWalkSpeed * Time.deltaTime;
-				if (dis > temp)
+				step = overallWalkSpeed * Time.deltaTime;
+				if (dis > step)
 				{
-					base.transform.Translate(Vector3.right * temp);
+					base.transform.Translate(Vector3.right * step);
 					return;
 				}
 				base.transform.position = new Vector3(hidingPoint.position.x, base.transform.position.y, base.transform.position.z);
@@ -327,13 +327,13 @@ namespace MrAsghar2.GamePlay
 			{
 				return;
 			}
-			EnemyController component = other.GetComponent<EnemyController>();
-			if (component.isAlive && !collideAliveEnemy)
+			EnemyController enemy = other.GetComponent<EnemyController>();
+			if (enemy.isAlive && !collideAliveEnemy)
 			{
 				collideAliveEnemy = true;
 				if (!levelController.extraLiveActive)
 				{
-					component.WalkToPlayer();
+					enemy.WalkToPlayer();
 					Scare();
 				}
 				else
@@ -885,8 +885,8 @@ namespace MrAsghar2.GamePlay
 
 		private void TalkAfterAttack()
 		{
-			float num = UnityEngine.Random.Range(0f, 1f);
-			if (num <= afterAttackTalkChance)
+			float value = UnityEngine.Random.Range(0f, 1f);
+			if (value <= afterAttackTalkChance)
 			{
 				StartCoroutine("cTalkAfterAttack");
 			}
