@@ -207,13 +207,13 @@ namespace MrAsghar2.GamePlay
 			switch (weaponManager.currentWeapon.speed)
 			{
 			case WeaponSpeedType.Fast:
-				anim.SetBool("LightMele", true);
+				anim.SetBool(_LightMele, true);
 				break;
 			case WeaponSpeedType.Normal:
-				anim.SetBool("NormalMele", true);
+				anim.SetBool(_NormalMele, true);
 				break;
 			case WeaponSpeedType.Heavy:
-				anim.SetBool("HeavyMele", true);
+				anim.SetBool(_HeavyMele, true);
 				break;
 			}
 			weaponTexture = weaponManager.currentWeapon.texture;
@@ -233,13 +233,13 @@ namespace MrAsghar2.GamePlay
 				switch (weaponManager.currentWeapon.speed)
 				{
 				case WeaponSpeedType.Fast:
-					anim.SetBool("LightMele", true);
+					anim.SetBool(_LightMele, true);
 					break;
 				case WeaponSpeedType.Normal:
-					anim.SetBool("NormalMele", true);
+					anim.SetBool(_NormalMele, true);
 					break;
 				case WeaponSpeedType.Heavy:
-					anim.SetBool("HeavyMele", true);
+					anim.SetBool(_HeavyMele, true);
 					break;
 				}
 			}
@@ -310,7 +310,7 @@ namespace MrAsghar2.GamePlay
 					return;
 				}
 				base.transform.position = new Vector3(hidingPoint.position.x, base.transform.position.y, base.transform.position.z);
-				anim.SetTrigger("Sit");
+				anim.SetTrigger(_Sit);
 				walkToHidingPos = false;
 				ResetVariables();
 				return;
@@ -547,20 +547,20 @@ namespace MrAsghar2.GamePlay
 				mySpot.UnReachHere();
 				BackToHidingPos();
 				ResetVariables();
-				anim.ResetTrigger("Walk");
+				anim.ResetTrigger(_Walk);
 				if (!anim.GetCurrentAnimatorStateInfo(0).IsTag("BackToHiding"))
 				{
-					anim.SetTrigger("Hide");
+					anim.SetTrigger(_Hide);
 				}
 				StartCoroutine("TalkInCover", coverTalkingInterval);
 			}
 			else if (hiding && !anim.GetCurrentAnimatorStateInfo(0).IsTag("HidingIdle"))
 			{
 				BackToHidingPos();
-				anim.ResetTrigger("Walk");
+				anim.ResetTrigger(_Walk);
 				if (!anim.GetCurrentAnimatorStateInfo(0).IsTag("BackToHiding"))
 				{
-					anim.SetTrigger("Hide");
+					anim.SetTrigger(_Hide);
 				}
 				StartCoroutine("TalkInCover", coverTalkingInterval);
 			}
@@ -588,14 +588,14 @@ namespace MrAsghar2.GamePlay
 					if (!attacking)
 					{
 						attacking = true;
-						anim.SetTrigger("Attack");
+						anim.SetTrigger(_Attack);
 					}
 					break;
 				case SpotType.DeadZombie:
 					if (!scavenging)
 					{
 						scavenging = true;
-						anim.SetTrigger("SitdownScavenging");
+						anim.SetTrigger(_SitDownScavenging);
 						Invoke("EndSitScavengin", mySpot.lootBoxController.scavengingTime);
 						levelController.hudController.RunScavengingTimer(mySpot.lootBoxController.scavengingTime);
 						AudioContext2D.Instance.Play("Loot", "Loot", 0, true);
@@ -606,7 +606,7 @@ namespace MrAsghar2.GamePlay
 					if (!scavenging)
 					{
 						scavenging = true;
-						anim.SetTrigger("StandScavenging");
+						anim.SetTrigger(_StandScavenging);
 						Invoke("EndStandScavenging", mySpot.lootBoxController.scavengingTime);
 						levelController.hudController.RunScavengingTimer(mySpot.lootBoxController.scavengingTime);
 						AudioContext2D.Instance.Play("Loot", "Loot", 0, true);
@@ -625,7 +625,7 @@ namespace MrAsghar2.GamePlay
 							TalkAfterRadioMission();
 						}
 						runToExit = true;
-						anim.SetTrigger("Run");
+						anim.SetTrigger(_Run);
 						UnselectSpot();
 					}
 					break;
@@ -659,7 +659,7 @@ namespace MrAsghar2.GamePlay
 				StartCoroutine("cSetCanAction");
 				StopCoroutine("TalkInCover");
 				weaponMat.SetTexture("_MainTex", shotgunTexture);
-				anim.SetTrigger("StandToShoot");
+				anim.SetTrigger(_StandToShoot);
 				if (mySpot != null && mySpot.type == SpotType.AliveZombie)
 				{
 					levelController.SetEnemiesCanLookBack(false);
@@ -674,7 +674,7 @@ namespace MrAsghar2.GamePlay
 			if (shootButtonPressed && anim.GetCurrentAnimatorStateInfo(0).IsTag("Shooting"))
 			{
 				BackToHidingPos();
-				anim.SetTrigger("BackToCoverWithGun");
+				anim.SetTrigger(_BackToCoverWithGun);
 				StartCoroutine("TalkInCover", coverTalkingInterval);
 				if (mySpot != null && mySpot.type == SpotType.AliveZombie)
 				{
@@ -709,7 +709,7 @@ namespace MrAsghar2.GamePlay
 
 		public void Stand()
 		{
-			anim.SetTrigger("Walk");
+			anim.SetTrigger(_Walk);
 		}
 
 		public void WalkToTarget()
@@ -746,7 +746,7 @@ namespace MrAsghar2.GamePlay
 				AudioContext2D.Instance.PlaySFX("Miscellaneous", 0, false);
 				ChangeWeaponTextureToNormal();
 				scared = true;
-				anim.SetTrigger("Scare");
+				anim.SetTrigger(_Scare);
 			}
 		}
 
@@ -757,7 +757,7 @@ namespace MrAsghar2.GamePlay
 				AudioContext2D.Instance.PlaySFX("Miscellaneous", 0, false);
 				ChangeWeaponTextureToNormal();
 				semiScare = true;
-				anim.SetTrigger("SemiScare");
+				anim.SetTrigger(_SemiScare);
 			}
 		}
 
@@ -766,7 +766,7 @@ namespace MrAsghar2.GamePlay
 			if (scared)
 			{
 				base.transform.localScale = new Vector3(0f - base.transform.localScale.x, base.transform.localScale.y, base.transform.localScale.z);
-				anim.SetTrigger("Run");
+				anim.SetTrigger(_Run);
 				canRun = true;
 			}
 		}
@@ -781,7 +781,7 @@ namespace MrAsghar2.GamePlay
 			{
 				FindLootTalk();
 			}
-			anim.SetTrigger("EndSitScavenge");
+			anim.SetTrigger(_EndSitScavenge);
 			UnselectSpot();
 			AudioContext2D.Instance.StopOther();
 		}
@@ -796,7 +796,7 @@ namespace MrAsghar2.GamePlay
 			{
 				FindLootTalk();
 			}
-			anim.SetTrigger("Hide");
+			anim.SetTrigger(_Hide);
 			UnselectSpot();
 			AudioContext2D.Instance.StopOther();
 		}
@@ -805,7 +805,7 @@ namespace MrAsghar2.GamePlay
 		{
 			hiding = true;
 			base.transform.position = startPos;
-			anim.SetTrigger("InstantWalk");
+			anim.SetTrigger(_InstantWalk);
 			walkToHidingPos = true;
 		}
 
