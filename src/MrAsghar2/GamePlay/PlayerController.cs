@@ -323,7 +323,7 @@ namespace MrAsghar2.GamePlay
 
 		private void OnTriggerEnter2D(Collider2D other)
 		{
-			if (!(other.tag == "Enemy"))
+			if (other.tag != "Enemy")
 			{
 				return;
 			}
@@ -468,7 +468,7 @@ namespace MrAsghar2.GamePlay
 			}
 			Ray ray = Camera.main.ScreenPointToRay(touchPos);
 			RaycastHit hitInfo = default(RaycastHit);
-			if (Physics.Raycast(ray, out hitInfo) && !(hitInfo.transform.tag != levelSpotTag) && !hitInfo.transform.GetComponent<LevelSpot>().selected)
+			if (Physics.Raycast(ray, out hitInfo) && hitInfo.transform.tag == levelSpotTag && !hitInfo.transform.GetComponent<LevelSpot>().selected)
 			{
 				if (selectedSpot)
 				{
@@ -900,7 +900,7 @@ namespace MrAsghar2.GamePlay
 
 		public void WeaponSwingSound()
 		{
-			AudioContext2D.Instance.PlaySFX("WeaponSwing", (int)weaponManager.currentWeapon.modelNumber, true);
+			AudioContext2D.Instance.PlaySFX("WeaponSwing", weaponManager.currentWeapon.modelNumber, true);
 		}
 
 		private void TalkAfterEndMission()
