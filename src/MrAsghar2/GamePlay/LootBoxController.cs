@@ -206,7 +206,7 @@ namespace MrAsghar2.GamePlay
                                 selectedItem = otherItems[i].itemObject;
 
                                 var lootItemController = selectedItem.GetComponent<LootItemController>();
-                                if ((int)lootItemController.otherIntModel == (int)OtherIntItem.Coin)
+                                if (lootItemController.otherIntModel == OtherIntItem.Coin)
                                 {
                                     coinSelected = true;
                                     coinCount = Random.Range(minCoinCount, maxCoinCount + 1);
