@@ -154,7 +154,7 @@ namespace MrAsghar2.GamePlay
 
 			hudController.SetHidingCounter(myConditions.fairUnhidingCount.ToString(), currentUnhidingCount.ToString());
 
-			levelFairTime = System.DateTime.UtcNow.AddMinutes((double)myConditions.levelFairTime_minute).AddSeconds((double)myConditions.levelFairTime_second);
+			levelFairTime = System.DateTime.UtcNow.AddMinutes(myConditions.levelFairTime_minute).AddSeconds(myConditions.levelFairTime_second);
 
 			startTime = System.DateTime.UtcNow;
 			StartCoroutine("cTimer");
