@@ -18,7 +18,6 @@ using Sky.Audio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using SerializeField = UnityEngine.SerializeField;
 
 namespace MrAsghar2.FurtuneWheel
 {
